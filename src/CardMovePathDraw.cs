@@ -13,12 +13,15 @@ public class CardMovePathDraw : MonoBehaviour
     public List<GameObject> pathMarkers;
     private float spaceBetweenMarkers = 0.3f;
     private Material color;
+    private GameObject startMarker;
+    private Vector3 startPosition;
 
     public void SetDirections(List<Direction> dir, Material c)
     {
         color = c;
+        startPosition = placeMarker.transform.localPosition;
         // The player marker goes at the starting position before placeMarker is moved by the path.
-        Instantiate(playerMarker, placeMarker.transform.position, Quaternion.Euler(-90, 90, 0), placeMarker.transform.parent);
+        startMarker = Instantiate(playerMarker, placeMarker.transform.position, Quaternion.Euler(-90, 90, 0), placeMarker.transform.parent);
         DrawMovement(dir);
         CheckMovementPath();
     }
@@ -84,11 +87,18 @@ public class CardMovePathDraw : MonoBehaviour
         }
     }
 
-    private void ClearPath()
+    public void ClearPath()
     {
         foreach (GameObject part in pathMarkers)
         {
             Destroy(part);
+        }
+        pathMarkers.Clear();
+        if (startMarker != null)
+        {
+            Destroy(startMarker);
+            startMarker = null;
+            placeMarker.transform.localPosition = startPosition;
         }
     }
 }

@@ -103,9 +103,9 @@ public class GameManager : MonoBehaviour
             worldCollider = GameObject.Find("LevelCollider");
         }
 
-        // Cards and end turn stay disabled until the guide is ReadyToPlay and standing still,
+        // Cards and end turn stay disabled until the guide is at CardPick and standing still,
         // which stops actions from overlapping during movement.
-        if (playerGuide.GetComponent<PlayerGuide>().currentStage != PlayerGuide.PlayerStage.ReadyToPlay || playerGuide.GetComponent<PlayerGuide>().playerIsMoving)
+        if (playerGuide.GetComponent<PlayerGuide>().currentStage != PlayerGuide.TurnStages.CardPick || playerGuide.GetComponent<PlayerGuide>().playerIsMoving)
         {
             hand.GetComponent<HandManager>().DisableCards();
             endTurnButton.interactable = false;
@@ -589,12 +589,9 @@ public class GameManager : MonoBehaviour
         playerGuide.GetComponent<PlayerGuide>().Init(this, mainCamera.GetComponent<Camera>());
     }
 
-    /// <summary>
-    /// This calls itself through the singleton with no exit condition.
-    /// </summary>
     public void LoadMainMenu()
     {
         gameUi.SetActive(false);
-        instance.LoadMainMenu();
+        GameStateManager.instance.EndGame();
     }
 }

@@ -101,8 +101,8 @@ public class MapObject
             }
         }
 
-        // The start node never gets a level.
-        if (levelType != Level.LevelType.Start)
+        // Reward nodes are no levels.
+        if (!preFab.tag.Contains("Reward"))
             level = gameWorlds.getLevel(levelType, exits, levelLocal);
     }
 

@@ -1,0 +1,10 @@
+namespace CardGame
+{
+    public enum ActionType
+    {
+        Movement,
+        Energy,
+        Draw,
+        RandomMovement
+    }
+}

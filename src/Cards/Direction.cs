@@ -1,0 +1,10 @@
+namespace CardGame
+{
+    public enum Direction
+    {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

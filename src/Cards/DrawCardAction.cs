@@ -1,0 +1,10 @@
+using System;
+
+namespace CardGame
+{
+    [Serializable]
+    public class DrawCardAction : Action
+    {
+        public int numberOfCardsToDraw;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace CardGame
+{
+    [Serializable]
+    public class GainEnergyAction : Action
+    {
+        public int gainEnergyAmount;
+    }
+}

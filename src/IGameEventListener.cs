@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that a GameEvent calls when it is raised.
+/// </summary>
+public interface IGameEventListener
+{
+    void OnEventRaised(Collectable collectable);
+}

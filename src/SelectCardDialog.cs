@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using CardGame;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Reward dialog: up to three card choices and a skip button. GameManager wires the clicks.
+/// </summary>
+public class SelectCardDialog : MonoBehaviour
+{
+    public GameObject cardOne;
+    public GameObject cardTwo;
+    public GameObject cardThree;
+    public Button skipButton;
+
+    public void SetCardChoices(List<Card> cards)
+    {
+        GameObject[] slots = { cardOne, cardTwo, cardThree };
+        for (int i = 0; i < slots.Length; i++)
+        {
+            // A slot without a choice is hidden rather than left showing an old card.
+            slots[i].SetActive(i < cards.Count);
+            if (i < cards.Count)
+            {
+                CardDisplay display = slots[i].GetComponent<CardDisplay>();
+                display.Init(cards[i]);
+                display.cardIsClickable = true;
+            }
+        }
+    }
+}

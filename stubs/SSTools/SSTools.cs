@@ -1,0 +1,31 @@
+// Stand-in for the SSTools toast-message asset (not the real asset): only what the game's scripts and the host example use.
+using System;
+
+public static class SSTools
+{
+    public enum Position { bottom }
+    public enum Time { threeSecond }
+
+    private static string message;
+    private static float shownUntil;
+
+    /// <summary>Logs "Message: " + msg and shows it (replacing any earlier one) for its time, on the engine's clock.</summary>
+    public static void ShowMessage(string msg, Position position, Time time)
+    {
+        if (!Enum.IsDefined(typeof(Position), position)) throw new ArgumentOutOfRangeException(nameof(position));
+        float seconds = time switch
+        {
+            Time.threeSecond => 3f,
+            _ => throw new ArgumentOutOfRangeException(nameof(time)),
+        };
+        UnityEngine.Debug.Log("Message: " + msg);
+        message = msg;
+        shownUntil = UnityEngine.Time.time + seconds;
+    }
+
+    /// <summary>The message being shown, or null when none is or its time is over.</summary>
+    public static string CurrentMessage
+    {
+        get { return UnityEngine.Time.time < shownUntil ? message : null; }
+    }
+}

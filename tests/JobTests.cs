@@ -1,0 +1,254 @@
+using System.Linq;
+using CardGame;
+using UnityEngine;
+using Xunit;
+using static CardGame.Direction;
+
+/// <summary>
+/// One test a job, played through the example as a player would.
+/// </summary>
+public class JobTests : GameTest
+{
+    private static Card Named(string name) => Gm.deck.cards.First(c => c.name == name);
+
+    private static string Markers() => string.Join(" ", Host.SceneObjects.Where(g => new[] { "ActiveMarker(Clone)", "InvalidMarker(Clone)", "ArrowMarker(Clone)" }.Contains(g.name))
+        .Select(g => g.name[0] + "(" + g.transform.position.x + "," + g.transform.position.z + ")"));
+
+    [Fact]
+    public void TheMapComesFromTheSeedAndStartingLoadsTheStartLevel()
+    {
+        Run("frames 2");
+        var map = GameStateManager.instance.mapObjects;
+        string printed = string.Join("|", map);
+        Assert.Equal("Start", map[0].levelType.ToString());
+        Assert.Contains(logs, l => l.StartsWith("Game Map"));
+        int paths = logs.Count(l => l.StartsWith("First: "));
+        Assert.Equal(paths, Count("PathLine(Clone)"));
+        Assert.Equal(paths, map.Count(m => m.rewardType != RewardType.None));
+
+        Host.Reset();
+        Program.Start(7);
+        Run("frames 2", "button start", "frames 1");
+        Assert.Equal(printed, string.Join("|", GameStateManager.instance.mapObjects));
+        Assert.Equal("Start", Host.ActiveScene);
+        Assert.Same(GameStateManager.instance.mapObjects[0], GameStateManager.instance.currentLevel);
+    }
+
+    [Fact]
+    public void TheOpeningHandHasFiveCardsAndTheHudShowsTheCounts()
+    {
+        StartGame();
+        Assert.Equal(5, Hand.cardsInHand.Count);
+        Assert.Equal(new[] { "7", "0", "10", "3", "3" }, new[] { Gm.deckSizeText, Gm.discardSizeText, Gm.playerHealthText, Gm.playerEnergy, Gm.playerEnergyMax }.Select(t => t.text));
+        Assert.Equal("Free card", Find("FreeCardPos").transform.GetChild(0).GetComponent<CardDisplay>().cardObject.name);
+    }
+
+    [Fact]
+    public void PlayingCardsPaysRunsTheActionsAndDiscards()
+    {
+        StartGame();
+        var big = new Card { name = "Big", cost = 5, actions = { new GainEnergyAction { type = ActionType.Energy, gainEnergyAmount = 1 } } };
+        Deal(Named("Rest"), Named("Think"), big);
+
+        Run("card 1", "frames 5");
+        Assert.Equal(5, Gm.energy);
+        Assert.Equal(new[] { "Rest" }, Gm.cardManager.discardPile.Select(c => c.name));
+
+        Run("card 1", "frames 20");
+        Assert.Equal(4, Gm.energy);
+        Assert.Equal(3, Hand.cardsInHand.Count);
+        Assert.Equal("5", Gm.deckSizeText.text);
+
+        Gm.energy = 2;
+        Run("card 1", "frames 2");
+        Assert.True(Find("NotEnoughEnergyMessage").activeSelf);
+        Gm.energy = 0;
+        Run("card 1", "frames 2");
+        Assert.True(Find("OutOfEnergyMessage").activeSelf);
+        Assert.Equal(3, Hand.cardsInHand.Count);
+        Assert.Equal(3, Gm.cardManager.hand.Count);
+    }
+
+    [Fact]
+    public void APathIsPreviewedTurnedFlippedCancelledAndWalked()
+    {
+        StartGame();
+        Deal(Move(Up, Right));
+        Run("card 1", "frames 1");
+        Assert.Equal(PlayerGuide.TurnStages.RoationPick, Guide.currentStage);
+        Assert.Equal("A(0,1) A(1,1)", Markers());
+        Run("key F");
+        Assert.Equal("A(0,1) A(-1,1)", Markers());
+        Run("mouse 1013 506", "frames 1");
+        Assert.Equal("A(1,0) A(1,1)", Markers());
+
+        Run("click 1", "frames 1");
+        Assert.Equal(PlayerGuide.TurnStages.CardPick, Guide.currentStage);
+        Assert.Equal("", Markers());
+        Assert.Single(Hand.cardsInHand);
+        Assert.Equal(3, Gm.energy);
+
+        Run("mouse 0 0", "card 1", "click 0", "frames 30");
+        Assert.Equal(new Vector3(1, 1, 1), PlayerAt);
+        Assert.Empty(Hand.cardsInHand);
+        Assert.Equal(2, Gm.energy);
+    }
+
+    [Fact]
+    public void AStumbleOrAFallCostsHealthAndACardAndDeathOpensTheExitMenu()
+    {
+        StartGame();
+        Deal(Move(Up, Up), Move(Down, Down));
+        Run("card 1", "frames 1");
+        Assert.Equal("A(0,1) I(0,2)", Markers());
+        Run("click 0", "frames 30");
+        Assert.Equal(new Vector3(0, 1, 1), PlayerAt);
+        Assert.Equal(("9", "6"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
+
+        Gm.playerHealth = 1;
+        Run("card 1", "frames 1");
+        Assert.Equal("A(0,0) I(0,-1)", Markers());
+        Run("click 0", "frames 80");
+        Assert.Equal(new Vector3(0, 1, 0), PlayerAt);
+        Assert.Equal(("0", "5"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
+        Assert.True(Find("ExitMenu").activeInHierarchy);
+        Assert.False(Find("GameUI").activeInHierarchy);
+    }
+
+    [Fact]
+    public void EndTurnMovesTheWorldColliderAndAPlayerLeftBehindFallsAndRespawnsAhead()
+    {
+        StartGame();
+        Gm.energy = 1;
+        Run("button endturn");
+        Assert.Equal(3, Gm.energy);
+        Assert.Equal(5, Hand.cardsInHand.Count);
+        Assert.Equal(5, Gm.cardManager.discardPile.Count);
+        Run("frames 80");
+        Assert.Equal(0, Find("LevelCollider").transform.position.z);
+        Assert.Equal(new Vector3(0, 1, 3), PlayerAt);
+        Assert.Equal("9", Gm.playerHealthText.text);
+        Assert.Contains("Make Player fall!", logs);
+    }
+
+    [Fact]
+    public void WalkingIntoPickupsCollectsACardACoinAndATrinket()
+    {
+        StartGame();
+        int deck = Gm.cardManager.deck.Count;
+        Deal(Move(Left, Up, Right, Right));
+        Run("card 1", "click 0", "frames 30");
+        Assert.True(Find("SelectCardDialog").activeSelf);
+        Assert.Equal(new Vector3(-1, 1, 1), PlayerAt);
+        Run("pick 2", "frames 40");
+        Assert.False(Find("SelectCardDialog").activeSelf);
+        Assert.Equal(deck + 1, Gm.cardManager.deck.Count);
+        Assert.Equal(new Vector3(1, 1, 1), PlayerAt);
+        Assert.Contains("Message: You Collected $5", logs);
+        Assert.Contains("Message: Lucky Charm trinket collected!", logs);
+        Assert.DoesNotContain(Host.SceneObjects, g => g.GetComponent<Collectable>() != null);
+    }
+
+    [Fact]
+    public void LeavingByAPortalAnnouncesTheRewardAndLoadsTheLevelBehindIt()
+    {
+        StartGame();
+        MapObject start = GameStateManager.instance.currentLevel;
+        Deal(Move(Right, Up, Up, Up, Up, Up), Named("Rest"));
+        Run("card 1", "click 0", "frames 40");
+        MapObject next = GameStateManager.instance.mapObjects.Find(m => m.location == start.GetNextLevelLocation(false));
+        Assert.Contains(logs, l => l.StartsWith("Message: TODO - Award: "));
+        Run("frames 70");
+        Assert.Same(next, GameStateManager.instance.currentLevel);
+        Assert.Equal(next.level.name, Host.ActiveScene);
+        Assert.Equal(new Vector3(0, 1, 0), PlayerAt);
+        Assert.Equal(("10", 3, 5), (Gm.playerHealthText.text, Gm.energy, Hand.cardsInHand.Count));
+    }
+
+    [Fact]
+    public void TheCamerasCycleAndTheMapViewShowsWhereThePlayerIs()
+    {
+        StartGame();
+        Run("key C");
+        Assert.True(Find("ExploreCamera").activeSelf);
+        Assert.Null(Host.SceneObjects.FirstOrDefault(g => g.name == "GameUI" && g.activeInHierarchy));
+        Run("key C", "key M", "frames 1");
+        Assert.True(Find("MapCamera").activeSelf);
+        Assert.False(Gm.mainCamera.activeSelf);
+        Assert.Equal(6, Host.SceneObjects.First(g => g.name == "Start").transform.localScale.x);
+        Run("mouse 960 180", "frames 1");
+        Assert.Contains(Host.SceneObjects, g => g.name == "Label" && g.GetComponent<TMPro.TextMeshProUGUI>().text == "(0, 0)");
+        Run("key UpArrow 4", "key Z");
+        Assert.Equal(13, Find("MapCamera").transform.position.y);
+        Assert.Equal(2, Find("MapCamera").transform.localScale.x);
+        Run("key M");
+        Assert.True(Gm.mainCamera.activeSelf);
+        Assert.True(Gm.gameUi.activeSelf);
+    }
+
+    [Fact]
+    public void TheMainMenuButtonEndsTheGameAndExitQuits()
+    {
+        StartGame();
+        Gm.EnableExitMenu();
+        Run("button mainmenu", "frames 2");
+        Assert.Equal("MainMenu", Host.ActiveScene);
+        Assert.False(GameStateManager.instance.isInActiveGame());
+        Assert.Null(GameStateManager.instance.currentLevel);
+        Assert.False(Host.QuitRequested);
+        Gm.EnableExitMenu();
+        Run("button exit");
+        Assert.True(Host.QuitRequested);
+    }
+
+    [Fact]
+    public void TheThemePlaysAndTurnsPlayTheirEffects()
+    {
+        Assert.Equal(new[] { "Theme" }, AudioSource.Played);
+        StartGame();
+        Deal(Move(Up, Right));
+        Run("card 1", "mouse 1013 506", "frames 1", "click 1", "frames 1");
+        Assert.Equal(new[] { "Theme", "Forward", "Turn", "Backward" }, AudioSource.Played);
+    }
+
+    [Fact]
+    public void ACardDrawsItsPathAndDrawsAnewAfterClearing()
+    {
+        StartGame();
+        Deal(Move(Up, Right));
+        var draw = Hand.cardsInHand[0].GetComponent<CardMovePathDraw>();
+        Vector3 start = draw.pathSizer.transform.Find("PlayerMarker(Clone)").position;
+        Assert.Equal(new[] { "(0.00, 0.30, 0.00)", "(0.30, 0.30, 0.00)" }, draw.pathMarkers.Select(m => (m.transform.position - start).ToString()));
+
+        var display = draw.GetComponent<CardDisplay>();
+        display.ClearMovementOnCard();
+        display.Init(Move(Left));
+        Run("frames 1");
+        Assert.Equal(new[] { "(-0.30, 0.00, 0.00)" }, draw.pathMarkers.Select(m => (m.transform.position - start).ToString()));
+        Assert.Single(draw.pathSizer.transform.Cast<Transform>(), t => t.name == "PlayerMarker(Clone)");
+    }
+
+    [Fact]
+    public void DraggingAnItemOntoAnotherAreaMovesItThere()
+    {
+        Run("drag Item1 AreaB");
+        Assert.Equal("AreaB", Find("Item1").transform.parent.name);
+        Assert.Equal(1, Find("AreaA").transform.childCount);
+    }
+
+    [Fact]
+    public void TheSkyboxCanBeChosenAndItsRotationTurnedAndStopped()
+    {
+        Run("choose 2", "frames 20");
+        Assert.Equal("Night", RenderSettings.skybox.name);
+        float angle = RenderSettings.skybox.GetFloat("_Rotation");
+        Assert.True(angle < 0);
+        Run("button skyboxdirection");
+        float turned = RenderSettings.skybox.GetFloat("_Rotation");
+        Assert.True(turned > -angle);
+        Run("button skyboxrotation", "frames 5");
+        Assert.Equal(turned, RenderSettings.skybox.GetFloat("_Rotation"));
+    }
+
+    private static GameObject Find(string name) => Host.SceneObjects.First(g => g.name == name);
+}
