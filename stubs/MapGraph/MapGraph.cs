@@ -59,93 +59,43 @@ namespace InsaneScatterbrain.ScriptGraph
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ScriptNodeAttribute : Attribute
     {
-        public string Name { get; }
-        public string Category { get; }
-        public bool IsSingleton { get; }
-
-        public ScriptNodeAttribute(string name, string category, bool isSingleton = false)
-        {
-            Name = name;
-            Category = category;
-            IsSingleton = isSingleton;
-        }
+        public ScriptNodeAttribute(string name, string category, bool isSingleton = false) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class InPortAttribute : Attribute
     {
-        public string Name { get; }
-        public Type Type { get; }
-        public bool IsConnectionRequired { get; }
+        public readonly string Name;
 
-        public InPortAttribute(string name, Type type, bool isConnectionRequired = false)
-        {
-            Name = name;
-            Type = type;
-            IsConnectionRequired = isConnectionRequired;
-        }
+        public InPortAttribute(string name, Type type, bool isConnectionRequired = false) { Name = name; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class OutPortAttribute : Attribute
     {
-        public string Name { get; }
-        public Type Type { get; }
+        public readonly string Name;
 
-        public OutPortAttribute(string name, Type type)
-        {
-            Name = name;
-            Type = type;
-        }
+        public OutPortAttribute(string name, Type type) { Name = name; }
     }
 
-    /// <summary>A node's output: holds the function that gives its value once the node has set it.</summary>
+    /// <summary>A node's output: the function that gives its value once the node has set it.</summary>
     public sealed class OutPort
     {
         private Func<object> getter;
 
-        public string Name { get; }
-        public bool HasValue { get { return getter != null; } }
+        public void Set<T>(Func<T> get) { getter = () => get(); }
 
-        public OutPort(string name) { Name = name; }
-
-        public void Set<T>(Func<T> get)
-        {
-            if (get == null) throw new ArgumentNullException(nameof(get));
-            getter = () => get();
-        }
-
-        /// <summary>The value; throws when nothing was set or it is not a T.</summary>
-        public T Get<T>()
-        {
-            if (getter == null) throw new InvalidOperationException("Out port \"" + Name + "\" has no value: its node has not set it.");
-            object value = getter();
-            if (value is T typed) return typed;
-            if (value == null && default(T) == null) return default(T);
-            throw new InvalidCastException("Out port \"" + Name + "\" holds " + value?.GetType().Name + ", not " + typeof(T).Name + ".");
-        }
+        public T Get<T>() { return (T)getter(); }
     }
 
     /// <summary>A node's input: gives the value of the out port it is connected to.</summary>
     public sealed class InPort
     {
-        public string Name { get; }
-        public OutPort ConnectedOutPort { get; private set; }
-        public bool IsConnected { get { return ConnectedOutPort != null; } }
+        private OutPort from;
 
-        public InPort(string name) { Name = name; }
+        public void Connect(OutPort outPort) { from = outPort; }
 
-        public void Connect(OutPort from)
-        {
-            ConnectedOutPort = from ?? throw new ArgumentNullException(nameof(from));
-        }
-
-        /// <summary>The connected out port's value; throws when not connected.</summary>
-        public T Get<T>()
-        {
-            if (ConnectedOutPort == null) throw new InvalidOperationException("In port \"" + Name + "\" is not connected.");
-            return ConnectedOutPort.Get<T>();
-        }
+        public T Get<T>() { return from.Get<T>(); }
     }
 
     public abstract class ProcessorNode
@@ -157,68 +107,44 @@ namespace InsaneScatterbrain.ScriptGraph
         public IReadOnlyDictionary<string, InPort> InPorts { get { return inPorts; } }
         public IReadOnlyDictionary<string, OutPort> OutPorts { get { return outPorts; } }
 
-        /// <summary>Creates a port for every instance field carrying InPort/OutPort attributes and stores it into that field.</summary>
+        /// <summary>Creates a port for every field that carries a port attribute and stores it there.</summary>
         protected ProcessorNode()
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type type = GetType(); type != null && type != typeof(ProcessorNode); type = type.BaseType)
+            foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                foreach (FieldInfo field in type.GetFields(flags))
+                string inName = field.GetCustomAttribute<InPortAttribute>()?.Name, outName = field.GetCustomAttribute<OutPortAttribute>()?.Name;
+                if (inName != null)
                 {
-                    InPortAttribute inAttribute = field.GetCustomAttribute<InPortAttribute>();
-                    if (inAttribute != null)
-                    {
-                        InPort port = new InPort(inAttribute.Name);
-                        if (inPorts.ContainsKey(port.Name)) throw new InvalidOperationException(type.Name + ": duplicate in port \"" + port.Name + "\".");
-                        inPorts.Add(port.Name, port);
-                        field.SetValue(this, port);
-                    }
-                    OutPortAttribute outAttribute = field.GetCustomAttribute<OutPortAttribute>();
-                    if (outAttribute != null)
-                    {
-                        OutPort port = new OutPort(outAttribute.Name);
-                        if (outPorts.ContainsKey(port.Name)) throw new InvalidOperationException(type.Name + ": duplicate out port \"" + port.Name + "\".");
-                        outPorts.Add(port.Name, port);
-                        field.SetValue(this, port);
-                    }
+                    field.SetValue(this, inPorts[inName] = new InPort());
+                }
+                if (outName != null)
+                {
+                    field.SetValue(this, outPorts[outName] = new OutPort());
                 }
             }
         }
 
         protected abstract void OnProcess();
 
-        /// <summary>A service handed over for the current Process call (IInstanceProvider or System.Random).</summary>
+        /// <summary>A service the runner hands the node while it is processed: an IInstanceProvider or a System.Random.</summary>
         protected T Get<T>()
         {
-            if (services != null)
+            foreach (object service in services)
             {
-                foreach (object service in services)
-                {
-                    if (service is T typed) return typed;
-                }
+                if (service is T typed) return typed;
             }
-            throw new InvalidOperationException(GetType().Name + ": no " + typeof(T).Name + " service; Get works only while the node is processed.");
+            throw new InvalidOperationException("No " + typeof(T).Name + " service.");
         }
 
-        /// <summary>Processes the node with the given services (what the runner does for each node).</summary>
         public void Process(IInstanceProvider instanceProvider, System.Random random)
         {
-            if (instanceProvider == null) throw new ArgumentNullException(nameof(instanceProvider));
-            if (random == null) throw new ArgumentNullException(nameof(random));
             services = new object[] { instanceProvider, random };
-            try
-            {
-                OnProcess();
-            }
-            finally
-            {
-                services = null;
-            }
+            OnProcess();
         }
     }
 
     /// <summary>
-    /// Runs a graph: the host fills Nodes (in processing order, ports already connected) and OutputParameters.
+    /// Runs a graph: the host fills Nodes (in processing order, ports connected) and OutputParameters.
     /// RunAsync only asks for a run; the runner's Update performs it on a later frame and raises OnProcessed.
     /// </summary>
     public class ScriptGraphRunner : MonoBehaviour
@@ -235,29 +161,24 @@ namespace InsaneScatterbrain.ScriptGraph
         /// <summary>Every later run uses this seed, so it produces the same results.</summary>
         public void SetStaticSeed(int seed) { staticSeed = seed; }
 
-        /// <summary>Asks for a run; repeated requests before it happens make one run.</summary>
         public void RunAsync()
         {
-            if (runPending) return;
             runPending = true;
             requestFrame = Host.FrameCount;
         }
 
-        // The run happens in the first Update of a frame after the one RunAsync was called in, so
-        // Start methods of that frame can still subscribe or set the seed.
+        // Runs on a later frame than the one that asked, so the Start methods of that frame can
+        // still subscribe or set the seed.
         private void Update()
         {
             if (!runPending || Host.FrameCount <= requestFrame) return;
             runPending = false;
-
             System.Random random = staticSeed.HasValue ? new System.Random(staticSeed.Value) : new System.Random();
-            IInstanceProvider instanceProvider = new NewInstanceProvider();
-            foreach (ProcessorNode node in Nodes.ToArray())
+            foreach (ProcessorNode node in Nodes)
             {
-                node.Process(instanceProvider, random);
+                node.Process(new NewInstanceProvider(), random);
             }
-
-            Dictionary<string, object> result = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             foreach (KeyValuePair<string, OutPort> parameter in OutputParameters)
             {
                 result[parameter.Key] = parameter.Value.Get<object>();

@@ -1,5 +1,4 @@
 // Stand-in for the SSTools toast-message asset (not the real asset): only what the game's scripts and the host example use.
-using System;
 
 public static class SSTools
 {
@@ -12,15 +11,9 @@ public static class SSTools
     /// <summary>Logs "Message: " + msg and shows it (replacing any earlier one) for its time, on the engine's clock.</summary>
     public static void ShowMessage(string msg, Position position, Time time)
     {
-        if (!Enum.IsDefined(typeof(Position), position)) throw new ArgumentOutOfRangeException(nameof(position));
-        float seconds = time switch
-        {
-            Time.threeSecond => 3f,
-            _ => throw new ArgumentOutOfRangeException(nameof(time)),
-        };
         UnityEngine.Debug.Log("Message: " + msg);
         message = msg;
-        shownUntil = UnityEngine.Time.time + seconds;
+        shownUntil = UnityEngine.Time.time + 3f;
     }
 
     /// <summary>The message being shown, or null when none is or its time is over.</summary>

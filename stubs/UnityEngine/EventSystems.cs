@@ -16,7 +16,5 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public GameObject pointerDrag;
-
-        public PointerEventData() { }
     }
 }

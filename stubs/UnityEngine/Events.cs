@@ -16,12 +16,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        /// <summary>Removes every registration of the listener; unknown listeners are ignored.</summary>
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.RemoveAll(l => l == call);
-        }
-
         /// <summary>Calls the listeners registered so far, in order; changes made during the call apply to the next Invoke.</summary>
         public void Invoke()
         {
