@@ -98,16 +98,16 @@ public class JobTests : GameTest
     public void AStumbleOrAFallCostsHealthAndACardAndDeathOpensTheExitMenu()
     {
         StartGame();
-        Deal(Move(Up, Up), Move(Down, Down));
+        Deal(Move(Up, Up, Up), Move(Down, Down, Down));
         Run("card 1", "frames 1");
-        Assert.Equal("A(0,1) I(0,2)", Markers());
+        Assert.Equal("A(0,1) A(0,2) I(0,3)", Markers());
         Run("click 0", "frames 30");
-        Assert.Equal(new Vector3(0, 1, 1), PlayerAt);
+        Assert.Equal(new Vector3(0, 1, 2), PlayerAt);
         Assert.Equal(("9", "6"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
 
         Gm.playerHealth = 1;
         Run("card 1", "frames 1");
-        Assert.Equal("A(0,0) I(0,-1)", Markers());
+        Assert.Equal("A(0,1) A(0,0) I(0,-1)", Markers());
         Run("click 0", "frames 80");
         Assert.Equal(new Vector3(0, 1, 0), PlayerAt);
         Assert.Equal(("0", "5"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
@@ -126,7 +126,7 @@ public class JobTests : GameTest
         Assert.Equal(5, Gm.cardManager.discardPile.Count);
         Run("frames 80");
         Assert.Equal(0, Find("LevelCollider").transform.position.z);
-        Assert.Equal(new Vector3(0, 1, 3), PlayerAt);
+        Assert.Equal(new Vector3(0, 3, 4), PlayerAt);
         Assert.Equal("9", Gm.playerHealthText.text);
         Assert.Contains("Make Player fall!", logs);
     }
@@ -154,15 +154,20 @@ public class JobTests : GameTest
     {
         StartGame();
         MapObject start = GameStateManager.instance.currentLevel;
-        Deal(Move(Right, Up, Up, Up, Up, Up), Named("Rest"));
-        Run("card 1", "click 0", "frames 40");
-        MapObject next = GameStateManager.instance.mapObjects.Find(m => m.location == start.GetNextLevelLocation(false));
+        Deal(Move(Left, Left, Up, Up, Up, Up, Right, Up), Named("Rest"));
+        Run("card 1", "click 0", "frames 60");
+        MapObject next = GameStateManager.instance.mapObjects.Find(m => m.location == start.GetNextLevelLocation(true));
         Assert.Contains(logs, l => l.StartsWith("Message: TODO - Award: "));
         Run("frames 70");
         Assert.Same(next, GameStateManager.instance.currentLevel);
         Assert.Equal(next.level.name, Host.ActiveScene);
         Assert.Equal(new Vector3(0, 1, 0), PlayerAt);
         Assert.Equal(("10", 3, 5), (Gm.playerHealthText.text, Gm.energy, Hand.cardsInHand.Count));
+
+        // The new scene's own GameManager went at once, and with it its listener.
+        Deal(Move(Up));
+        Run("card 1", "click 0", "frames 20");
+        Assert.Single(logs, "Message: You Collected $5");
     }
 
     [Fact]

@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Mesh : Object
@@ -67,14 +66,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         public float speed = 1;
-        public string state { get; private set; }
 
-        public void Play(string stateName) => state = stateName;
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+        public void Play(string stateName) { }
+        public void SetBool(string name, bool value) { }
     }
 
     public class AudioClip : Object

@@ -443,7 +443,7 @@ namespace UnityEngine
     {
         public static void Log(object message) => Host.Log(message?.ToString());
         public static void LogError(object message) => Host.Log("Error: " + message);
-        public static void LogException(Exception exception) => Host.Log("Exception: " + exception.GetType().Name + ": " + exception.Message);
+        public static void LogException(Exception exception) => Host.Log("Exception: " + exception);
     }
 
     public static class Application

@@ -146,7 +146,6 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object") { }
 
@@ -174,8 +173,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
         public bool CompareTag(string t) => tag == t;
 
@@ -241,8 +238,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
-        public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
         public Vector3 TransformPoint(Vector3 p)
         {

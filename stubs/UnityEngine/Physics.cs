@@ -19,8 +19,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -29,7 +27,7 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
 
         // The world box around the transformed corners.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
