@@ -67,6 +67,14 @@ public class JobTests : GameTest
         Assert.True(Find("OutOfEnergyMessage").activeSelf);
         Assert.Equal(3, Hand.cardsInHand.Count);
         Assert.Equal(3, Gm.cardManager.hand.Count);
+
+        // The free card leaves no discard, and a new one takes its place once it is gone.
+        GameObject free = Find("FreeCardPos").transform.GetChild(0).gameObject;
+        Run("free", "click 0", "frames 30");
+        Assert.Equal(new Vector3(0, 1, 1), PlayerAt);
+        Assert.Equal(2, Gm.cardManager.discardPile.Count);
+        Assert.True(free == null);
+        Assert.Equal("Free card", Find("FreeCardPos").transform.GetChild(0).GetComponent<CardDisplay>().cardObject.name);
     }
 
     [Fact]
@@ -183,7 +191,7 @@ public class JobTests : GameTest
         Assert.Equal(6, Host.SceneObjects.First(g => g.name == "Start").transform.localScale.x);
         Run("mouse 960 180", "frames 1");
         Assert.Contains(Host.SceneObjects, g => g.name == "Label" && g.GetComponent<TMPro.TextMeshProUGUI>().text == "(0, 0)");
-        Run("key UpArrow 4", "key Z");
+        Run("key UpArrow 4", "key Z", "key DownArrow 3");
         Assert.Equal(13, Find("MapCamera").transform.position.y);
         Assert.Equal(2, Find("MapCamera").transform.localScale.x);
         Run("key M");

@@ -284,7 +284,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine { owner = owner, routine = routine };
-            if (!owner.isActiveAndEnabled)
+            if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 c.done = true;
