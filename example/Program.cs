@@ -84,19 +84,18 @@ public static class Program
                     Frames(int.Parse(w[1]));
                     return;
                 case "key":
-                    KeyCode key = Enum.Parse<KeyCode>(w[1], true);
-                    for (int i = w.Length > 2 ? int.Parse(w[2]) : 1; i > 0; i--)
-                    {
-                        Input.PressKey(key);
-                        Host.Frame();
-                    }
+                    Input.PressKey(Enum.Parse<KeyCode>(w[1], true));
+                    Frames(w.Length > 2 ? int.Parse(w[2]) : 1);
+                    Input.Release();
                     return;
                 case "mouse":
                     Input.mousePosition = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0);
                     break;
                 case "click":
                     Input.PressMouseButton(int.Parse(w[1]));
-                    break;
+                    Host.Frame();
+                    Input.Release();
+                    return;
                 case "card":
                     Scenes.Click(Hand().cardsInHand[int.Parse(w[1]) - 1]);
                     break;
@@ -131,7 +130,7 @@ public static class Program
             }
             Host.Frame();
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is NullReferenceException)
+        catch (Exception e)
         {
             Console.WriteLine("Cannot do \"" + line.Trim() + "\": " + e.Message + " (" + Help + ")");
         }

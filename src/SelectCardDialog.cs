@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Reward dialog: up to three card choices and a skip button. GameManager wires the clicks.
+/// Reward dialog: three card choices and a skip button. GameManager wires the clicks.
 /// </summary>
 public class SelectCardDialog : MonoBehaviour
 {
@@ -18,14 +18,9 @@ public class SelectCardDialog : MonoBehaviour
         GameObject[] slots = { cardOne, cardTwo, cardThree };
         for (int i = 0; i < slots.Length; i++)
         {
-            // A slot without a choice is hidden rather than left showing an old card.
-            slots[i].SetActive(i < cards.Count);
-            if (i < cards.Count)
-            {
-                CardDisplay display = slots[i].GetComponent<CardDisplay>();
-                display.Init(cards[i]);
-                display.cardIsClickable = true;
-            }
+            CardDisplay display = slots[i].GetComponent<CardDisplay>();
+            display.Init(cards[i]);
+            display.cardIsClickable = true;
         }
     }
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 public class TrackCam : MonoBehaviour
 {
     public Transform target;
-    public Vector3 offset = new Vector3(0, 6, -6);
+    [SerializeField]
+    private Vector3 offset = new Vector3(0, 6, -6);
 
     void Update()
     {

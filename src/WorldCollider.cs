@@ -7,8 +7,10 @@ using UnityEngine;
 public class WorldCollider : MonoBehaviour
 {
     public bool m_Moving;
-    public float distancePerTurn = 1f;
-    public float speed = 2f;
+    [SerializeField]
+    private float distancePerTurn = 1f;
+    [SerializeField]
+    private float speed = 2f;
 
     private float targetZ;
 

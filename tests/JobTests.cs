@@ -78,8 +78,9 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void APathIsPreviewedTurnedFlippedCancelledAndWalked()
+    public void APathIsPreviewedTurnedFlippedCancelledAndWalkedToTheThemeAndItsEffects()
     {
+        Assert.Equal(new[] { "Theme" }, AudioSource.Played);
         StartGame();
         Deal(Move(Up, Right));
         Run("card 1", "frames 1");
@@ -93,6 +94,7 @@ public class JobTests : GameTest
         Run("click 1", "frames 1");
         Assert.Equal(PlayerGuide.TurnStages.CardPick, Guide.currentStage);
         Assert.Equal("", Markers());
+        Assert.Equal(new[] { "Theme", "Forward", "Turn", "Turn", "Backward" }, AudioSource.Played);
         Assert.Single(Hand.cardsInHand);
         Assert.Equal(3, Gm.energy);
 
@@ -185,14 +187,14 @@ public class JobTests : GameTest
         Run("key C");
         Assert.True(Find("ExploreCamera").activeSelf);
         Assert.Null(Host.SceneObjects.FirstOrDefault(g => g.name == "GameUI" && g.activeInHierarchy));
-        Run("key C", "key M", "frames 1");
+        Run("key C", "key M 2");
         Assert.True(Find("MapCamera").activeSelf);
         Assert.False(Gm.mainCamera.activeSelf);
         Assert.Equal(6, Host.SceneObjects.First(g => g.name == "Start").transform.localScale.x);
         Run("mouse 960 180", "frames 1");
         Assert.Contains(Host.SceneObjects, g => g.name == "Label" && g.GetComponent<TMPro.TextMeshProUGUI>().text == "(0, 0)");
-        Run("key UpArrow 4", "key Z", "key DownArrow 3");
-        Assert.Equal(13, Find("MapCamera").transform.position.y);
+        Run("key UpArrow 4", "key DownArrow 5", "key Z");
+        Assert.Equal(9.25f, Find("MapCamera").transform.position.y);
         Assert.Equal(2, Find("MapCamera").transform.localScale.x);
         Run("key M");
         Assert.True(Gm.mainCamera.activeSelf);
@@ -212,16 +214,6 @@ public class JobTests : GameTest
         Gm.EnableExitMenu();
         Run("button exit");
         Assert.True(Host.QuitRequested);
-    }
-
-    [Fact]
-    public void TheThemePlaysAndTurnsPlayTheirEffects()
-    {
-        Assert.Equal(new[] { "Theme" }, AudioSource.Played);
-        StartGame();
-        Deal(Move(Up, Right));
-        Run("card 1", "mouse 1013 506", "frames 1", "click 1", "frames 1");
-        Assert.Equal(new[] { "Theme", "Forward", "Turn", "Backward" }, AudioSource.Played);
     }
 
     [Fact]

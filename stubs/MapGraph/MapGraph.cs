@@ -28,15 +28,6 @@ namespace InsaneScatterbrain.DataStructures
 
         public override bool Equals(object obj) { return Equals(obj as Pair<T>); }
         public override int GetHashCode() { return HashCode.Combine(First, Second); }
-
-        public static bool operator ==(Pair<T> a, Pair<T> b)
-        {
-            return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
-        }
-
-        public static bool operator !=(Pair<T> a, Pair<T> b) { return !(a == b); }
-
-        public override string ToString() { return "(" + First + ", " + Second + ")"; }
     }
 }
 

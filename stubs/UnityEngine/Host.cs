@@ -79,7 +79,8 @@ namespace UnityEngine
             hovered = null;
             QuitRequested = false;
             Time.time = 0;
-            Input.Clear();
+            Input.Release();
+            Input.EndFrame();
             Input.mousePosition = Vector3.zero;
         }
 
@@ -93,7 +94,7 @@ namespace UnityEngine
             MouseEvents();
             foreach (MonoBehaviour b in behaviours.ToList())
             {
-                if (b.live && !b.started && !pendingDestroy.Contains(b.gameObject))
+                if (b.live && !b.started && !pendingDestroy.Contains(b) && !Leaving(b.transform))
                 {
                     b.started = true;
                     Call(b, "Start");
@@ -121,10 +122,13 @@ namespace UnityEngine
                 LoadScene(scene);
                 ProcessDestroys();
             }
-            Input.Clear();
+            Input.EndFrame();
         }
 
         internal static void RequestScene(string name) => pendingScene = name;
+
+        // Destroyed this frame, itself or above.
+        private static bool Leaving(Transform t) => t != null && (pendingDestroy.Contains(t.gameObject) || Leaving(t.parent));
 
         internal static void Created(GameObject root)
         {
@@ -154,6 +158,10 @@ namespace UnityEngine
                         Call(m, "Awake");
                     }
                     bool live = m.awoken && m.enabled && go.activeInHierarchy && !go.destroyed;
+                    if (!go.activeInHierarchy)
+                    {
+                        StopCoroutines(m);
+                    }
                     if (live != m.live)
                     {
                         m.live = live;
@@ -196,6 +204,7 @@ namespace UnityEngine
                 else if (o is Component c && Object.Alive(c))
                 {
                     if (c is MonoBehaviour m && m.live) Call(m, "OnDisable");
+                    if (c is MonoBehaviour stopped) StopCoroutines(stopped);
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
                     if (c is MonoBehaviour mb) behaviours.Remove(mb);
@@ -216,6 +225,7 @@ namespace UnityEngine
                         m.live = false;
                         Call(m, "OnDisable");
                     }
+                    StopCoroutines(m);
                 }
             }
             root.transform.Detach();
@@ -232,6 +242,7 @@ namespace UnityEngine
         private static void Triggers()
         {
             var live = Physics.LiveColliders().OfType<BoxCollider>().ToList();
+            touching.RemoveWhere(p => !live.Contains(p.Item1) || !live.Contains(p.Item2));
             foreach (BoxCollider a in live.Where(c => c.isTrigger))
             {
                 foreach (BoxCollider b in live)
@@ -260,15 +271,17 @@ namespace UnityEngine
             }
         }
 
-        // OnMouseOver goes each frame to the object under the mouse in the first active camera,
-        // OnMouseExit when the mouse leaves it.
+        // OnMouseOver goes each frame to the object under the mouse, seen by the first active
+        // camera that sees one, OnMouseExit when the mouse leaves it.
         private static void MouseEvents()
         {
-            Camera cam = objects.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.isActiveAndEnabled);
             GameObject over = null;
-            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, 1000f, ~0, true))
+            foreach (Camera cam in objects.Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.isActiveAndEnabled).ToList())
             {
-                over = hit.transform.gameObject;
+                if (over == null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, 1000f))
+                {
+                    over = hit.transform.gameObject;
+                }
             }
             if (hovered != null && hovered != over)
             {
@@ -278,6 +291,17 @@ namespace UnityEngine
             if (over != null)
             {
                 foreach (MonoBehaviour m in over.components.OfType<MonoBehaviour>().Where(m => m.live).ToList()) Call(m, "OnMouseOver");
+            }
+        }
+
+        // As in Unity, deactivating or destroying an object stops its coroutines; whoever waits on
+        // them waits on.
+        private static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine c in coroutines.Where(c => c.owner == owner).ToList())
+            {
+                c.done = true;
+                coroutines.Remove(c);
             }
         }
 
@@ -300,12 +324,6 @@ namespace UnityEngine
         {
             while (true)
             {
-                if (!Object.Alive(c.owner) || !c.owner.gameObject.activeInHierarchy)
-                {
-                    c.done = true;
-                    coroutines.Remove(c);
-                    return;
-                }
                 bool more;
                 try
                 {
@@ -412,7 +430,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => buttonsHeld.Contains(button);
         public static bool GetMouseButtonDown(int button) => buttonsDown.Contains(button);
 
-        /// <summary>Presses a key (or holds it) until the end of the next frame.</summary>
+        /// <summary>Presses a key and holds it until Release; it is down only in the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
             if (keysHeld.Add(key)) keysDown.Add(key);
@@ -423,12 +441,16 @@ namespace UnityEngine
             if (buttonsHeld.Add(button)) buttonsDown.Add(button);
         }
 
-        // Keys and buttons are let go at the end of each frame.
-        internal static void Clear()
+        /// <summary>Lets go of every key and button.</summary>
+        public static void Release()
         {
             keysHeld.Clear();
-            keysDown.Clear();
             buttonsHeld.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            keysDown.Clear();
             buttonsDown.Clear();
         }
     }

@@ -173,7 +173,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
             }
-            set { this = Euler(value); }
         }
 
         private static float Wrap(double radians)
@@ -224,9 +223,6 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 center { get { return m_Center; } }
-        public Vector3 size { get { return m_Extents * 2f; } }
-        public Vector3 extents { get { return m_Extents; } }
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 

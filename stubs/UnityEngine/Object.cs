@@ -25,7 +25,6 @@ namespace UnityEngine
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Instantiate(original, parent, true, position, rotation);
@@ -80,8 +79,10 @@ namespace UnityEngine
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             bool engine = from.GetType().Assembly == typeof(Object).Assembly;
-            for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
+                // The lifecycle state is the clone's own.
+                if (t == typeof(MonoBehaviour)) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
@@ -110,10 +111,6 @@ namespace UnityEngine
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in list) copy.Add(Remap(item, map));
                 return copy;
-            }
-            if (value != null && value.GetType().Namespace == "UnityEngine.Events")
-            {
-                return Activator.CreateInstance(value.GetType());
             }
             return value;
         }
@@ -192,7 +189,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag(string t) => gameObject.tag == t;

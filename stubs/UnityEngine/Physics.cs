@@ -1,6 +1,5 @@
 // Stand-in for Unity's physics (not the real engine): box colliders, ray casts and triggers, with
-// only what the game's scripts and the host example use. Ray casts ignore trigger colliders, as
-// with the project setting "Queries Hit Triggers" off.
+// only what the game's scripts and the host example use.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider == null ? null : collider.transform;
     }
@@ -58,7 +56,7 @@ namespace UnityEngine
             var box = new Bounds(transform.TransformPoint(mesh.vertices[0]), Vector3.zero);
             foreach (Vector3 v in mesh.vertices) box.Encapsulate(transform.TransformPoint(v));
             if (!Physics.Intersect(ray, box, out float t) || t > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = this };
+            hitInfo = new RaycastHit { point = ray.GetPoint(t), collider = this };
             return true;
         }
     }
@@ -69,21 +67,19 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray, out hitInfo, maxDistance, layerMask, false);
-
         // Nearest enabled box of an active object in the mask, skipping a box that holds the ray's start.
-        internal static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, bool triggers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
             float best = float.MaxValue;
             foreach (BoxCollider box in LiveColliders().OfType<BoxCollider>())
             {
-                if ((box.isTrigger && !triggers) || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+                if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 Bounds b = box.bounds;
                 if (Intersect(ray, b, out float t) && t > 0 && t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = box };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(t), collider = box };
                 }
             }
             return hitInfo.collider != null;
