@@ -15,11 +15,13 @@ public class CardMovePathDraw : MonoBehaviour
     private Material color;
     private GameObject startMarker;
     private Vector3 startPosition;
+    private Vector3 startScale;
 
     public void SetDirections(List<Direction> dir, Material c)
     {
         color = c;
         startPosition = placeMarker.transform.localPosition;
+        startScale = pathSizer.transform.localScale;
         // The player marker goes at the starting position before placeMarker is moved by the path.
         startMarker = Instantiate(playerMarker, placeMarker.transform.position, Quaternion.Euler(-90, 90, 0), placeMarker.transform.parent);
         DrawMovement(dir);
@@ -99,6 +101,7 @@ public class CardMovePathDraw : MonoBehaviour
             Destroy(startMarker);
             startMarker = null;
             placeMarker.transform.localPosition = startPosition;
+            pathSizer.transform.localScale = startScale;
         }
     }
 }

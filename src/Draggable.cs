@@ -15,7 +15,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         // The placeholder holds the dragged item's size and slot in the layout while the item
         // itself floats free.
         placeholder = new GameObject();
-        placeholder.transform.SetParent(transform.parent.parent);
+        placeholder.transform.SetParent(transform.parent);
         LayoutElement le = placeholder.AddComponent<LayoutElement>();
 
         le.preferredWidth = GetComponent<LayoutElement>().preferredWidth;
@@ -39,7 +39,11 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
     {
         Debug.Log("OnDrag - " + eventData.position);
         transform.position = eventData.position;
-        int sibingIndex = lastParent.childCount;
+        if (placeholder.transform.parent != placeholderParent)
+        {
+            placeholder.transform.SetParent(placeholderParent);
+        }
+        int sibingIndex = placeholderParent.childCount;
         Debug.Log("OnDrag - new location: " + sibingIndex);
 
         for (int i = 0; i < placeholderParent.childCount; i++)

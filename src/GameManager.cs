@@ -592,6 +592,7 @@ public class GameManager : MonoBehaviour
     public void LoadMainMenu()
     {
         gameUi.SetActive(false);
+        Destroy(gameObject);
         GameStateManager.instance.EndGame();
     }
 }

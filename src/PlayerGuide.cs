@@ -1317,6 +1317,7 @@ public class PlayerGuide : MonoBehaviour
     IEnumerator MakePlayerFallThenReturnToLand(GameObject objectToMove, Vector3 start, float speed) {
         //We are going to start off by setting the start position for the player to above where they are now 
         playerAnimation.SetBool("Walking",true);
+        if (spawnPoint == null) FindNewSpawn();
         Vector3 end;
         if (spawnPoint.GetComponent<BoxCollider>())
         {
@@ -1369,6 +1370,7 @@ public class PlayerGuide : MonoBehaviour
             yield return new WaitForEndOfFrame();
             FindNewSpawn();
         }
+        if (spawnPoint == null) FindNewSpawn();
 
         Vector3 end;
         //We have to control the respawn point off the current spawn point 

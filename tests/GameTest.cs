@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Starts the example game afresh for each test and drives it with the example's typed commands.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
     protected readonly List<string> logs = new List<string>();
 
@@ -20,6 +20,9 @@ public abstract class GameTest
         Host.Log = logs.Add;
         Program.Start(7);
     }
+
+    // A job fails on an exception that the frame loop only logged, unless the test expects it.
+    public void Dispose() => Assert.DoesNotContain(logs, l => l.StartsWith("Exception: "));
 
     protected static GameManager Gm => GameManager.instance;
     protected static PlayerGuide Guide => Gm.playerGuide.GetComponent<PlayerGuide>();

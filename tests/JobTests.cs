@@ -115,12 +115,15 @@ public class JobTests : GameTest
         Assert.Equal(new Vector3(0, 1, 2), PlayerAt);
         Assert.Equal(("9", "6"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
 
+        // The world collider eats the start spawn, so the fall lands on the spawn ahead.
+        Run("button endturn", "frames 30");
+        Deal(Move(Down, Down, Down));
         Gm.playerHealth = 1;
         Run("card 1", "frames 1");
-        Assert.Equal("A(0,1) A(0,0) I(0,-1)", Markers());
+        Assert.Equal("A(0,1) I(0,0) I(0,-1)", Markers());
         Run("click 0", "frames 80");
-        Assert.Equal(new Vector3(0, 1, 0), PlayerAt);
-        Assert.Equal(("0", "5"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
+        Assert.Equal(new Vector3(0, 3, 4), PlayerAt);
+        Assert.Equal(("0", "0"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
         Assert.True(Find("ExitMenu").activeInHierarchy);
         Assert.False(Find("GameUI").activeInHierarchy);
     }
@@ -202,14 +205,21 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void TheMainMenuButtonEndsTheGameAndExitQuits()
+    public void TheMainMenuButtonEndsTheGameANewGameStartsAfreshAndExitQuits()
     {
         StartGame();
-        Gm.EnableExitMenu();
+        Gm.playerHealth = 1;
+        Gm.RemoveHealth(1);
         Run("button mainmenu", "frames 2");
         Assert.Equal("MainMenu", Host.ActiveScene);
         Assert.False(GameStateManager.instance.isInActiveGame());
         Assert.Null(GameStateManager.instance.currentLevel);
+        Assert.Equal(new[] { "MenuCamera" }, Host.SceneObjects.Where(g => g.GetComponent<Camera>() != null && g.activeInHierarchy).Select(g => g.name));
+
+        Run("button start", "frames 3");
+        Assert.Equal(("10", 3, 5), (Gm.playerHealthText.text, Gm.energy, Hand.cardsInHand.Count));
+        Assert.True(Gm.gameUi.activeSelf);
+        Assert.False(Gm.exitMenu.activeSelf);
         Assert.False(Host.QuitRequested);
         Gm.EnableExitMenu();
         Run("button exit");
@@ -217,7 +227,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void ACardDrawsItsPathAndDrawsAnewAfterClearing()
+    public void ACardDrawsItsPathAndTheRewardDialogDrawsItsCardsAfresh()
     {
         StartGame();
         Deal(Move(Up, Right));
@@ -225,20 +235,31 @@ public class JobTests : GameTest
         Vector3 start = draw.pathSizer.transform.Find("PlayerMarker(Clone)").position;
         Assert.Equal(new[] { "(0.00, 0.30, 0.00)", "(0.30, 0.30, 0.00)" }, draw.pathMarkers.Select(m => (m.transform.position - start).ToString()));
 
-        var display = draw.GetComponent<CardDisplay>();
-        display.ClearMovementOnCard();
-        display.Init(Move(Left));
-        Run("frames 1");
-        Assert.Equal(new[] { "(-0.30, 0.00, 0.00)" }, draw.pathMarkers.Select(m => (m.transform.position - start).ToString()));
+        // A long path shrinks its card's sizer; each opening of the dialog draws it afresh.
+        draw = Find("SelectCardDialog").GetComponent<SelectCardDialog>().cardOne.GetComponent<CardMovePathDraw>();
+        Vector3 Open()
+        {
+            Gm.OpenPickCardDialog(new[] { Move(Up, Up, Up), Move(Left), Move(Left) }.ToList());
+            Run("button skip");
+            return draw.pathSizer.transform.localScale;
+        }
+        Vector3 first = Open();
+        Assert.True(first.x < 1);
+        Assert.Equal(first, Open());
+        Assert.Equal(3, draw.pathMarkers.Count);
         Assert.Single(draw.pathSizer.transform.Cast<Transform>(), t => t.name == "PlayerMarker(Clone)");
     }
 
     [Fact]
-    public void DraggingAnItemOntoAnotherAreaMovesItThere()
+    public void DraggingAnItemPutsItWhereItIsDropped()
     {
+        string Items(string area) => string.Join(" ", Find(area).transform.Cast<Transform>().Select(t => t.name));
         Run("drag Item1 AreaB");
-        Assert.Equal("AreaB", Find("Item1").transform.parent.name);
-        Assert.Equal(1, Find("AreaA").transform.childCount);
+        Assert.Equal(("Item2", "Item3 Item1 Item4"), (Items("AreaA"), Items("AreaB")));
+        Run("drag Item3 AreaB");
+        Assert.Equal("Item1 Item3 Item4", Items("AreaB"));
+        Run("drag Item4 AreaA", "drag Item2 AreaB");
+        Assert.Equal(("Item4", "Item1 Item3 Item2"), (Items("AreaA"), Items("AreaB")));
     }
 
     [Fact]

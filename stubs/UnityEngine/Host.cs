@@ -338,7 +338,7 @@ namespace UnityEngine
                 {
                     c.done = true;
                     coroutines.Remove(c);
-                    foreach (Coroutine w in c.waiters.ToList()) Step(w);
+                    foreach (Coroutine w in c.waiters.Where(w => !w.done).ToList()) Step(w);
                     return;
                 }
                 object y = c.routine.Current;
