@@ -217,7 +217,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
 
