@@ -24,6 +24,11 @@ public class JobTests : GameTest
         Assert.Contains(logs, l => l.StartsWith("Game Map"));
         int paths = logs.Count(l => l.StartsWith("First: "));
         Assert.Equal(paths, Count("PathLine(Clone)"));
+        // Each line joins the ends of a path the map hands out (the stand-in keeps its points private).
+        var points = typeof(LineRenderer).GetField("positions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Equal(logs.Where(l => l.StartsWith("First: ")).OrderBy(l => l), Host.SceneObjects.Where(g => g.name == "PathLine(Clone)")
+            .Select(g => ((Vector3[])points.GetValue(g.GetComponent<LineRenderer>())).Select(p => new Vector2Int((int)p.x, (int)p.y)).ToArray())
+            .Select(e => "First: " + e[0] + " Second: " + e[1]).OrderBy(l => l));
         Assert.Equal(paths, map.Count(m => m.rewardType != RewardType.None));
 
         Host.Reset();
@@ -35,12 +40,16 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void TheOpeningHandHasFiveCardsAndTheHudShowsTheCounts()
+    public void TheOpeningHandHasFiveCardsTheHudShowsTheCountsAndTheDeckViewerShowsAndHides()
     {
         StartGame();
         Assert.Equal(5, Hand.cardsInHand.Count);
         Assert.Equal(new[] { "7", "0", "10", "3", "3" }, new[] { Gm.deckSizeText, Gm.discardSizeText, Gm.playerHealthText, Gm.playerEnergy, Gm.playerEnergyMax }.Select(t => t.text));
         Assert.Equal("Free card", Find("FreeCardPos").transform.GetChild(0).GetComponent<CardDisplay>().cardObject.name);
+        Run("button deckviewer");
+        Assert.True(Gm.deckViewer.activeSelf);
+        Run("button deckviewer");
+        Assert.False(Gm.deckViewer.activeSelf);
     }
 
     [Fact]
@@ -86,6 +95,10 @@ public class JobTests : GameTest
         Run("card 1", "frames 1");
         Assert.Equal(PlayerGuide.TurnStages.RoationPick, Guide.currentStage);
         Assert.Equal("A(0,1) A(1,1)", Markers());
+        Run("button rotateleft");
+        Assert.Equal("A(-1,0) A(-1,1)", Markers());
+        Run("button rotateright");
+        Assert.Equal("A(0,1) A(1,1)", Markers());
         Run("key F");
         Assert.Equal("A(0,1) A(-1,1)", Markers());
         Run("mouse 1013 506", "frames 1");
@@ -98,22 +111,38 @@ public class JobTests : GameTest
         Assert.Single(Hand.cardsInHand);
         Assert.Equal(3, Gm.energy);
 
-        Run("mouse 0 0", "card 1", "click 0", "frames 30");
+        // While the player walks, the cards and End Turn are off.
+        Run("mouse 0 0", "card 1", "click 0", "frames 5");
+        Assert.True(Guide.playerIsMoving);
+        Assert.False(Gm.endTurnButton.interactable);
+        Assert.All(Hand.cardsAll, c => Assert.False(c.GetComponent<CardDisplay>().cardIsClickable));
+        Run("frames 25");
         Assert.Equal(new Vector3(1, 1, 1), PlayerAt);
         Assert.Empty(Hand.cardsInHand);
         Assert.Equal(2, Gm.energy);
+        Assert.True(Gm.endTurnButton.interactable);
+
+        // A name the manager does not hold is logged, and the theme plays on.
+        AudioManager.Instance.PlayMusic("None");
+        AudioManager.Instance.PlaySFX("None");
+        AudioManager.Instance.PlaySFXTurn("None");
+        Assert.Equal(3, logs.Count(l => l == "Sound not Found"));
+        Assert.Equal("Theme", AudioManager.Instance.musicSource.clip.name);
     }
 
     [Fact]
     public void AStumbleOrAFallCostsHealthAndACardAndDeathOpensTheExitMenu()
     {
         StartGame();
-        Deal(Move(Up, Up, Up), Move(Down, Down, Down));
+        // The damage cancels the card's remaining actions.
+        Card stumble = Move(Up, Up, Up);
+        stumble.actions.Add(new GainEnergyAction { type = ActionType.Energy, gainEnergyAmount = 1 });
+        Deal(stumble, Move(Down, Down, Down));
         Run("card 1", "frames 1");
         Assert.Equal("A(0,1) A(0,2) I(0,3)", Markers());
         Run("click 0", "frames 30");
         Assert.Equal(new Vector3(0, 1, 2), PlayerAt);
-        Assert.Equal(("9", "6"), (Gm.playerHealthText.text, Gm.deckSizeText.text));
+        Assert.Equal(("9", "6", 2), (Gm.playerHealthText.text, Gm.deckSizeText.text, Gm.energy));
 
         // The world collider eats the start spawn, so the fall lands on the spawn ahead.
         Run("button endturn", "frames 30");
@@ -160,6 +189,12 @@ public class JobTests : GameTest
         Assert.Contains("Message: You Collected $5", logs);
         Assert.Contains("Message: Lucky Charm trinket collected!", logs);
         Assert.DoesNotContain(Host.SceneObjects, g => g.GetComponent<Collectable>() != null);
+
+        // The seed offers three alike; offered three others, the dialog adds the one clicked.
+        var choices = new[] { Move(Up), Move(Left), Move(Right) }.ToList();
+        Gm.OpenPickCardDialog(choices);
+        Run("pick 2");
+        Assert.Same(choices[1], Gm.cardManager.deck.Last());
     }
 
     [Fact]
@@ -196,12 +231,15 @@ public class JobTests : GameTest
         Assert.Equal(6, Host.SceneObjects.First(g => g.name == "Start").transform.localScale.x);
         Run("mouse 960 180", "frames 1");
         Assert.Contains(Host.SceneObjects, g => g.name == "Label" && g.GetComponent<TMPro.TextMeshProUGUI>().text == "(0, 0)");
+        Run("mouse 0 0", "frames 1");
+        Assert.DoesNotContain(Host.SceneObjects, g => g.name == "Label" && g.GetComponent<TMPro.TextMeshProUGUI>().text != "");
         Run("key UpArrow 4", "key DownArrow 5", "key Z");
         Assert.Equal(9.25f, Find("MapCamera").transform.position.y);
         Assert.Equal(2, Find("MapCamera").transform.localScale.x);
         Run("key M");
         Assert.True(Gm.mainCamera.activeSelf);
         Assert.True(Gm.gameUi.activeSelf);
+        Assert.All(Host.SceneObjects.Select(g => g.GetComponent<Camera>()).Where(c => c != null), c => Assert.Equal(UnityEngine.Rendering.DepthTextureMode.Depth, c.depthTextureMode));
     }
 
     [Fact]

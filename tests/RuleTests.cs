@@ -170,11 +170,13 @@ public class RuleTests : GameTest
         Assert.Equal("Ac(0.00, 1.00) Ac(0.00, 2.00)", Preview(With(Move(Up, Up, Up), m => m.sturdy = true)));
         Assert.Equal("Ac(1.00, 0.00) Ac(2.00, 0.00) Ac(2.00, 1.00) Ac(2.00, 2.00) Ac(2.00, 3.00)", Preview(With(Move(Right, Right, Up, Up, Up), m => m.jump = true)));
 
-        // A random move draws its steps anew each time and walks at once.
+        // A random move draws its steps anew each time and walks at once; after 24 draws (seed 7) it
+        // walks off the spawn and stays on the level.
         var random = new MoveRandomAction { type = ActionType.RandomMovement, directions = new List<Direction> { Up, Up, Up } };
-        Assert.Equal(new[] { Up, Down, Left, Right }, Enumerable.Range(0, 20).SelectMany(i => random.GetDirections()).Distinct().OrderBy(d => d));
+        Assert.Equal(new[] { Up, Down, Left, Right }, Enumerable.Range(0, 24).SelectMany(i => random.GetDirections()).Distinct().OrderBy(d => d));
         Deal(new Card { name = "Random", actions = { random } });
         Run("card 1", "frames 100");
+        Assert.NotEqual(new Vector3(0, 1, 0), PlayerAt);
         Assert.Equal(PlayerGuide.TurnStages.CardPick, Guide.currentStage);
         Assert.Contains(Gm.cardManager.discardPile, c => c.name == "Random");
     }
