@@ -24,11 +24,10 @@ public class JobTests : GameTest
         Assert.Contains(logs, l => l.StartsWith("Game Map"));
         int paths = logs.Count(l => l.StartsWith("First: "));
         Assert.Equal(paths, Count("PathLine(Clone)"));
-        // Each line joins the ends of a path the map hands out (the stand-in keeps its points private).
-        var points = typeof(LineRenderer).GetField("positions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        // Each line joins the ends of a path the map hands out.
+        string End(LineRenderer line, int i) => new Vector2Int((int)line.GetPosition(i).x, (int)line.GetPosition(i).y).ToString();
         Assert.Equal(logs.Where(l => l.StartsWith("First: ")).OrderBy(l => l), Host.SceneObjects.Where(g => g.name == "PathLine(Clone)")
-            .Select(g => ((Vector3[])points.GetValue(g.GetComponent<LineRenderer>())).Select(p => new Vector2Int((int)p.x, (int)p.y)).ToArray())
-            .Select(e => "First: " + e[0] + " Second: " + e[1]).OrderBy(l => l));
+            .Select(g => "First: " + End(g.GetComponent<LineRenderer>(), 0) + " Second: " + End(g.GetComponent<LineRenderer>(), 1)).OrderBy(l => l));
         Assert.Equal(paths, map.Count(m => m.rewardType != RewardType.None));
 
         Host.Reset();
