@@ -27,6 +27,8 @@ public class GameManager : MonoBehaviour
     public GameObject playerHolderPrefab;
 
     bool continueTurn;
+    // One generator for every roll: fresh ones made in the same instant would roll alike.
+    private static readonly Random random = new Random();
     public bool isAnimatingCard = false;
     private GameObject currentCard = null;
     public Button endTurnButton;
@@ -292,7 +294,7 @@ public class GameManager : MonoBehaviour
             {
                 // Roll 0 to 99. An action with percentChance 100 always passes; with 30, rolls of
                 // 31 or higher fail.
-                int randomNum = new Random().Next(0, 100);
+                int randomNum = random.Next(0, 100);
 
                 if(!continueTurn || startingHealth > playerHealth)
                 {
@@ -512,8 +514,8 @@ public class GameManager : MonoBehaviour
         selectCardDialog.cardThree.GetComponent<CardDisplay>().ClearMovementOnCard();
         selectCardDialog.gameObject.SetActive(true);
 
-        // Listeners are added on every open and never removed, so repeated openings stack skip
-        // handlers.
+        // The skip handler from an earlier opening is taken off first, so one click skips once.
+        selectCardDialog.skipButton.onClick.RemoveListener(SkipPickCardClicked);
         selectCardDialog.skipButton.onClick.AddListener(SkipPickCardClicked);
         selectCardDialog.cardOne.GetComponent<CardDisplay>().InitializeClickAction(CardClicked);
         selectCardDialog.cardTwo.GetComponent<CardDisplay>().InitializeClickAction(CardClicked);

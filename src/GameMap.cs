@@ -1,6 +1,9 @@
 using InsaneScatterbrain.ScriptGraph;
 using UnityEngine;
 
+// Starts after the other scripts, so the seed and the OnProcessed handlers are set before the graph
+// runs.
+[DefaultExecutionOrder(1)]
 public class GameMap : MonoBehaviour {
 
 	[SerializeField]

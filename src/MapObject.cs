@@ -93,12 +93,12 @@ public class MapObject
         {
             try { rewardType = (RewardType)Enum.Parse(typeof(RewardType), preFab.tag.Replace("Reward", "")); }
             catch (Exception ex) { Debug.Log(ex.ToString()); }
+        }
 
-            rewards = new List<Vector2Int>();
-            foreach (Tuple<Level.LevelType, Vector2Int> exit in exits)
-            {
-                rewards.Add(rewardLocation(exit.Item2));
-            }
+        rewards = new List<Vector2Int>();
+        foreach (Tuple<Level.LevelType, Vector2Int> exit in exits)
+        {
+            rewards.Add(rewardLocation(exit.Item2));
         }
 
         // Reward nodes are no levels.

@@ -133,6 +133,8 @@ public class PlayerGuide : MonoBehaviour
         canClimb = climb;
         //We are going to call the reset guide method to make sure the guide is reset
         ResetGuide();
+        // A new route takes the mouse's region afresh, even the one chosen last turn.
+        lastDir = MouseDirections.None;
         //We are going to cear the current player movements
         Movements.Clear();
         //We are also going to clear the rotation for the player
@@ -459,13 +461,12 @@ public class PlayerGuide : MonoBehaviour
                     localRotGenerator.Add(new Vector3(0, 90, 0));
                 } else if (vec.z == 1) {
                     updatedMovements.Add(vec);
-                    // Steps along the mirror axis keep the first step's facing angle, not their
-                    // own. A -z step under a first facing of 0 is therefore stored with angle 0.
-                    localRotGenerator.Add(orginalRotation);
+                    // Steps along the mirror axis keep their own facing.
+                    localRotGenerator.Add(new Vector3(0, 0, 0));
                 } else if (vec.z == -1)
                 {
                     updatedMovements.Add(vec);
-                    localRotGenerator.Add(orginalRotation);
+                    localRotGenerator.Add(new Vector3(0, 180, 0));
                 }
                 //These are the ones that stay the same as we are on the correct non rotated vertical axis
 
@@ -485,11 +486,11 @@ public class PlayerGuide : MonoBehaviour
                     localRotGenerator.Add(new Vector3(0,0,0));
                 } else if (vec.x == 1) {
                     updatedMovements.Add(vec);
-                    localRotGenerator.Add(orginalRotation);
+                    localRotGenerator.Add(new Vector3(0, 90, 0));
                 } else if (vec.x == -1)
                 {
                     updatedMovements.Add(vec);
-                    localRotGenerator.Add(orginalRotation);
+                    localRotGenerator.Add(new Vector3(0, -90, 0));
                 }
                 //These are the ones that stay the same as we are on the correct non rotated horizontal axis
             }
@@ -549,11 +550,11 @@ public class PlayerGuide : MonoBehaviour
                         localRotGenerator.Add(new Vector3(0, 90, 0));
                     } else if (vec.z == 1) {
                         updatedMovements.Add(vec);
-                        localRotGenerator.Add(orginalRotation);
+                        localRotGenerator.Add(new Vector3(0, 0, 0));
                     } else if (vec.z == -1)
                     {
                         updatedMovements.Add(vec);
-                        localRotGenerator.Add(orginalRotation);
+                        localRotGenerator.Add(new Vector3(0, 180, 0));
                     }
                     //These are the ones that stay the same as we are on the correct non rotated vertical axis
 
@@ -573,11 +574,11 @@ public class PlayerGuide : MonoBehaviour
                         localRotGenerator.Add(new Vector3(0,0,0));
                     } else if (vec.x == 1) {
                         updatedMovements.Add(vec);
-                        localRotGenerator.Add(orginalRotation);
+                        localRotGenerator.Add(new Vector3(0, 90, 0));
                     } else if (vec.x == -1)
                     {
                         updatedMovements.Add(vec);
-                        localRotGenerator.Add(orginalRotation);
+                        localRotGenerator.Add(new Vector3(0, -90, 0));
                     }
                     //These are the ones that stay the same as we are on the correct non rotated horizontal axis
                 }
@@ -599,7 +600,7 @@ public class PlayerGuide : MonoBehaviour
         //We want to start by getting the last index for our count, if the players falls we need to track where he left off on the path
         int blockStop = 0;
         //Declaring rotation for the movement vecot we are getting down the path.
-        Vector3 rotation = rotationForPlayerMovements[0];
+        Vector3 rotation = rotationForPlayerMovements.FirstOrDefault();
         
         //We are going to start by looping through the movements
         for (int i = 0; i < MovementBlocks.Count(); i++)
@@ -909,7 +910,7 @@ public class PlayerGuide : MonoBehaviour
                 MovementBlocks.Add(placeHolder);
                 AddPathMarker(placeHolder, ArrowBlockPathObject, 180, new Vector3(0,0,0));
                 //After we have hit open air we want to move up to the exit to detemine pathing
-                transform.position += Vector3.forward;
+                transform.position += this.transform.TransformDirection(Vector3.forward);
                 Physics.Raycast(new Ray(transform.position, this.transform.TransformDirection(Vector3.down)), out RaycastHit hit2, 1f);
                 // This assumes a block lies within one unit below; if the ray misses,
                 // hit2.transform is null and this throws.
@@ -987,7 +988,8 @@ public class PlayerGuide : MonoBehaviour
         double A2 = Area (x1, y1, x, y, x3, y3);
         double A3 = Area (x1, y1, x2, y2, x, y);
           
-        return (A == A1 + A2 + A3);
+        // The areas are summed with rounding, so they are compared within a small share of A.
+        return (Math.Abs(A - (A1 + A2 + A3)) <= A * 1e-4);
     }
     //Method to find the correct area on the mouse controller;
     private MouseDirections FindMouseOnScreen()

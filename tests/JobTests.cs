@@ -83,6 +83,12 @@ public class JobTests : GameTest
         Assert.Equal(2, Gm.cardManager.discardPile.Count);
         Assert.True(free == null);
         Assert.Equal("Free card", Find("FreeCardPos").transform.GetChild(0).GetComponent<CardDisplay>().cardObject.name);
+
+        // A card with no moves ends its turn when confirmed.
+        Gm.energy = 1;
+        Deal(Move());
+        Run("card 1", "click 0", "frames 5");
+        Assert.Equal((PlayerGuide.TurnStages.CardPick, false, 0), (Guide.currentStage, Guide.playerIsMoving, Gm.energy));
     }
 
     [Fact]
@@ -90,6 +96,11 @@ public class JobTests : GameTest
     {
         Assert.Equal(new[] { "Theme" }, AudioSource.Played);
         StartGame();
+        // Flipped, the step back faces back: its wall ray misses the cliff ahead.
+        Deal(Move(Up, Up, Right, Down));
+        Run("card 1", "frames 1", "key F");
+        Assert.Equal("A(0,1) A(0,2) A(-1,2) A(-1,1)", Markers());
+        Run("click 1", "frames 1");
         Deal(Move(Up, Right));
         Run("card 1", "frames 1");
         Assert.Equal(PlayerGuide.TurnStages.RoationPick, Guide.currentStage);
@@ -100,13 +111,13 @@ public class JobTests : GameTest
         Assert.Equal("A(0,1) A(1,1)", Markers());
         Run("key F");
         Assert.Equal("A(0,1) A(-1,1)", Markers());
-        Run("mouse 1013 506", "frames 1");
+        Run("mouse 1013 500", "frames 1");
         Assert.Equal("A(1,0) A(1,1)", Markers());
 
         Run("click 1", "frames 1");
         Assert.Equal(PlayerGuide.TurnStages.CardPick, Guide.currentStage);
         Assert.Equal("", Markers());
-        Assert.Equal(new[] { "Theme", "Forward", "Turn", "Turn", "Backward" }, AudioSource.Played);
+        Assert.Equal(new[] { "Theme", "Forward", "Turn", "Backward", "Forward", "Turn", "Turn", "Backward" }, AudioSource.Played);
         Assert.Single(Hand.cardsInHand);
         Assert.Equal(3, Gm.energy);
 

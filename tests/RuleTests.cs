@@ -166,6 +166,7 @@ public class RuleTests : GameTest
         }
 
         Assert.Equal("Ac(-1.00, 0.00) Ac(-2.00, 0.00) Ac(-2.00, 1.00) Ar(-2.00, 1.00) Ac(-2.00, 2.00)", Preview(Move(Left, Left, Up, Up)));
+        Assert.Equal("Ac(0.00, 1.00) Ac(0.00, 2.00) Ac(-1.00, 2.00) Ar(-1.00, 2.00) Ac(-2.00, 2.00)", Preview(Move(Up, Up, Left, Left)));
         Assert.Equal("Ac(0.00, 1.00) Ac(0.00, 2.00) Ar(0.00, 2.00) Ac(0.00, 3.00)", Preview(With(Move(Up, Up, Up), m => m.climb = true)));
         Assert.Equal("Ac(0.00, 1.00) Ac(0.00, 2.00)", Preview(With(Move(Up, Up, Up), m => m.sturdy = true)));
         Assert.Equal("Ac(1.00, 0.00) Ac(2.00, 0.00) Ac(2.00, 1.00) Ac(2.00, 2.00) Ac(2.00, 3.00)", Preview(With(Move(Right, Right, Up, Up, Up), m => m.jump = true)));

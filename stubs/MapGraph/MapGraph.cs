@@ -145,7 +145,7 @@ namespace InsaneScatterbrain.ScriptGraph
 
         public event Action<IReadOnlyDictionary<string, object>> OnProcessed;
 
-        private int? staticSeed;
+        private int? staticSeed, runSeed;
         private bool runPending;
         private int requestFrame;
 
@@ -156,15 +156,16 @@ namespace InsaneScatterbrain.ScriptGraph
         {
             runPending = true;
             requestFrame = Host.FrameCount;
+            runSeed = staticSeed;
         }
 
-        // Runs on a later frame than the one that asked, so the Start methods of that frame can
-        // still subscribe or set the seed.
+        // Runs on a later frame than the one that asked, with the seed set when it asked; handlers
+        // that subscribe in between still hear of it.
         private void Update()
         {
             if (!runPending || Host.FrameCount <= requestFrame) return;
             runPending = false;
-            System.Random random = staticSeed.HasValue ? new System.Random(staticSeed.Value) : new System.Random();
+            System.Random random = runSeed.HasValue ? new System.Random(runSeed.Value) : new System.Random();
             foreach (ProcessorNode node in Nodes)
             {
                 node.Process(new NewInstanceProvider(), random);

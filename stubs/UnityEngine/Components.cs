@@ -126,6 +126,14 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
+    /// <summary>Orders the class's Start and Update among the others': lower first, 0 unless set.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DefaultExecutionOrder : Attribute
+    {
+        public DefaultExecutionOrder(int order) => this.order = order;
+        public int order { get; }
+    }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

@@ -16,6 +16,8 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+
         /// <summary>Calls the listeners registered so far, in order; changes made during the call apply to the next Invoke.</summary>
         public void Invoke()
         {

@@ -92,7 +92,8 @@ namespace UnityEngine
             Time.time += deltaTime;
             Triggers();
             MouseEvents();
-            foreach (MonoBehaviour b in behaviours.ToList())
+            var ordered = behaviours.OrderBy(b => b.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList();
+            foreach (MonoBehaviour b in ordered)
             {
                 if (b.live && !b.started && !pendingDestroy.Contains(b) && !Leaving(b.transform))
                 {
@@ -100,7 +101,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
-            foreach (MonoBehaviour b in behaviours.ToList())
+            foreach (MonoBehaviour b in ordered)
             {
                 if (b.live && b.started) Call(b, "Update");
             }
