@@ -21,7 +21,7 @@ public abstract class GameTest : System.IDisposable
         Program.Start(7);
     }
 
-    // A job fails on an exception that the frame loop only logged, unless the test expects it.
+    // A test fails on an exception that the frame loop only logged, unless it expects it.
     public void Dispose() => Assert.DoesNotContain(logs, l => l.StartsWith("Exception: "));
 
     protected static GameManager Gm => GameManager.instance;

@@ -9,7 +9,7 @@ using Xunit;
 using static CardGame.Direction;
 
 /// <summary>
-/// The rules the jobs rest on, where a fault would hide.
+/// The rules that play rests on, where a fault would hide.
 /// </summary>
 public class RuleTests : GameTest
 {

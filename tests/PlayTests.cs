@@ -5,9 +5,9 @@ using Xunit;
 using static CardGame.Direction;
 
 /// <summary>
-/// One test a job, played through the example as a player would.
+/// One test for each thing the game lets a player do, played through the example as a player would.
 /// </summary>
-public class JobTests : GameTest
+public class PlayTests : GameTest
 {
     private static Card Named(string name) => Gm.deck.cards.First(c => c.name == name);
 
