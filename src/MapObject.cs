@@ -57,13 +57,13 @@ public class MapObject
                     GameObject child = children.FirstOrDefault(obj => obj.transform.position.x == p.Second.x && obj.transform.position.y == p.Second.y);
                     if (child != null)
                     {
-                        Level.LevelType levelType = Level.LevelType.Basic;
+                        Level.LevelType exitType = Level.LevelType.Basic;
                         // Any tag other than "Hard", including reward tags, counts as Basic.
                         if (child.tag == "Hard")
                         {
-                            levelType = Level.LevelType.Hard;
+                            exitType = Level.LevelType.Hard;
                         }
-                        exits.Add(Tuple.Create<Level.LevelType, Vector2Int>(levelType, p.Second));
+                        exits.Add(Tuple.Create<Level.LevelType, Vector2Int>(exitType, p.Second));
                     }
                 }
             }
@@ -75,12 +75,12 @@ public class MapObject
                     GameObject child = children.FirstOrDefault(obj => obj.transform.position.x == p.First.x && obj.transform.position.y == p.First.y);
                     if (child != null)
                     {
-                        Level.LevelType levelType = Level.LevelType.Basic;
+                        Level.LevelType exitType = Level.LevelType.Basic;
                         if (child.tag == "Hard")
                         {
-                            levelType = Level.LevelType.Hard;
+                            exitType = Level.LevelType.Hard;
                         }
-                        exits.Add(Tuple.Create<Level.LevelType, Vector2Int>(levelType, p.First));
+                        exits.Add(Tuple.Create<Level.LevelType, Vector2Int>(exitType, p.First));
                     }
                 }
             }

@@ -839,14 +839,14 @@ public class PlayerGuide : MonoBehaviour
                         {
                             //Here we are going to check for the height difference and see if increased over one unit in height. If so we are going to create a back block of some kind to give
                             //that illusion
-                            float fh = Vector3.Distance(transform.localPosition, raycastHit.transform.localPosition);
+                            float fallHeight = Vector3.Distance(transform.localPosition, raycastHit.transform.localPosition);
                             //this variable will tell if the play has fallen once off the move. for sutry
                             if (isSturdy && Vector3.Distance(transform.position, raycastHit.transform.position) >= 3f)
                             {
                                 moveAdded = true;
                             }
                             // If player is 2 spaces away from ground
-                            if (fh > 2 && !isSturdy)
+                            if (fallHeight > 2 && !isSturdy)
                             {
                                 //There is a differenc ein height and we are going to make a place holder block at the current spot frist 
                                 GameObject placeHolder = CreatePlaceHolderBlock(true);
@@ -973,16 +973,16 @@ public class PlayerGuide : MonoBehaviour
         
     }
     //This method will check if the point resides inside the triangle
-    static bool IsInside(float[] array)
+    static bool IsInside(float[] points)
     {
-        float x1 = array[0];
-        float y1 = array[1];
-        float x2 = array[2];
-        float y2 = array[3];
-        float x3 = array[4];
-        float y3 = array[5];
-        float x = array[6];
-        float y = array[7];
+        float x1 = points[0];
+        float y1 = points[1];
+        float x2 = points[2];
+        float y2 = points[3];
+        float x3 = points[4];
+        float y3 = points[5];
+        float x = points[6];
+        float y = points[7];
         double A = Area (x1, y1, x2, y2, x3, y3);
         double A1 = Area (x, y, x2, y2, x3, y3);
         double A2 = Area (x1, y1, x, y, x3, y3);
@@ -1023,27 +1023,27 @@ public class PlayerGuide : MonoBehaviour
             float MiddX = middleSquare.x;
             float MiddZ = middleSquare.z;
             //We are now goign to pass in a couple of the trinagle rectangles that will let us know where they mouse is on the screen
-            float[] top = new float[] {MiddX,MiddZ,LX,LZ,TX, TZ, MX, MZ};
-            float[] bottom = new float[] {BX,BZ,RX,RZ,TX, TZ, MX, MZ};
-            float[] left = new float[] {BX,BZ,LX,LZ,TX, TZ, MX, MZ};
-            float[] right = new float[] {RX,RZ,MiddX,MiddZ,TX, TZ, MX, MZ};
+            float[] leftTriangle = new float[] {MiddX,MiddZ,LX,LZ,TX, TZ, MX, MZ};
+            float[] rightTriangle = new float[] {BX,BZ,RX,RZ,TX, TZ, MX, MZ};
+            float[] topTriangle = new float[] {BX,BZ,LX,LZ,TX, TZ, MX, MZ};
+            float[] bottomTriangle = new float[] {RX,RZ,MiddX,MiddZ,TX, TZ, MX, MZ};
             
             
-            // Each triangle region returns a direction other than its array name, so the array
-            // names do not describe the result. The order decides overlaps, with top tested first.
-            if (IsInside(top))
+            // Each triangle is named by the direction it returns. The order decides overlaps, with the
+            // left triangle tested first.
+            if (IsInside(leftTriangle))
             {
                 return MouseDirections.Left;
             }
-            else if (IsInside(bottom))
+            else if (IsInside(rightTriangle))
             {
                 return MouseDirections.Right;
             } 
-            else if (IsInside(right))
+            else if (IsInside(bottomTriangle))
             {
                 return MouseDirections.Bottom;
             }
-            else if (IsInside(left))
+            else if (IsInside(topTriangle))
             {
                 return MouseDirections.Top;
             }
@@ -1170,9 +1170,7 @@ public class PlayerGuide : MonoBehaviour
     //Method to flip the given guide around based on the users mouse,.
     private void MouseFlip(List<Vector3> moves)
     {
-        // This reads a movement vector, not an angle, and compares it below with world step
-        // vectors.
-        Vector3 orginalRotation = moves[0];
+        Vector3 firstMove = moves[0];
         Vector3 mouse = Input.mousePosition;
         //We are going to create a list that has the given world positions
         List<Vector3> worldMoves = new List<Vector3>{new Vector3(0,0,1), new Vector3(0,0,-1), new Vector3(1,0,0), new Vector3(-1,0,0) };
@@ -1197,7 +1195,7 @@ public class PlayerGuide : MonoBehaviour
             worldMoves = new List<Vector3>{worldMoves[1], worldMoves[0], worldMoves[3], worldMoves[2]};
         } 
         //After having the correct world moves we are goign to see if the moves for the originial rotation and one of the world moves is the same and we are goign to adjust accordingly 
-        if (orginalRotation == worldMoves[0] || orginalRotation == worldMoves[1])
+        if (firstMove == worldMoves[0] || firstMove == worldMoves[1])
         {
             // At exactly the screen centre neither branch runs and nothing flips.
             if (mouse.x < Screen.width/2)
@@ -1220,7 +1218,7 @@ public class PlayerGuide : MonoBehaviour
                 }
             }
         } 
-        else if (orginalRotation == worldMoves[2] || orginalRotation == worldMoves[3])
+        else if (firstMove == worldMoves[2] || firstMove == worldMoves[3])
         {
             if (mouse.y < Screen.height/2)
             {

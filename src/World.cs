@@ -21,8 +21,8 @@ public class World : ScriptableObject
     public Level getStartLevel()
     {
         var startLevels = levels.Where(l => l.type == Level.LevelType.Start);
-        int num = UnityEngine.Random.Range(0, startLevels.Count());
-        return startLevels.ElementAt(num);
+        int index = UnityEngine.Random.Range(0, startLevels.Count());
+        return startLevels.ElementAt(index);
     }
 
     /// <summary>
@@ -39,9 +39,9 @@ public class World : ScriptableObject
             select level;
 
         levelQuery.ToList();
-        int num = UnityEngine.Random.Range(0, levelQuery.Count());
+        int index = UnityEngine.Random.Range(0, levelQuery.Count());
 
-       return levelQuery.ElementAt(num);
+       return levelQuery.ElementAt(index);
     }
 
     /// <summary>
@@ -49,8 +49,8 @@ public class World : ScriptableObject
     /// </summary>
     public Level getFinalLevel()
     {
-        var startLevels = levels.Where(l => l.type == Level.LevelType.Boss);
-        int num = UnityEngine.Random.Range(0, startLevels.Count());
-        return startLevels.ElementAt(num);
+        var bossLevels = levels.Where(l => l.type == Level.LevelType.Boss);
+        int index = UnityEngine.Random.Range(0, bossLevels.Count());
+        return bossLevels.ElementAt(index);
     }
 }
