@@ -43,26 +43,26 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         {
             placeholder.transform.SetParent(placeholderParent);
         }
-        int sibingIndex = placeholderParent.childCount;
-        Debug.Log("OnDrag - new location: " + sibingIndex);
+        int siblingIndex = placeholderParent.childCount;
+        Debug.Log("OnDrag - new location: " + siblingIndex);
 
         for (int i = 0; i < placeholderParent.childCount; i++)
         {
             if (transform.position.x < placeholderParent.GetChild(i).position.x)
             {
-                sibingIndex = i;
+                siblingIndex = i;
 
                 // When the placeholder already sits before the target, removing it shifts later
                 // siblings left by one, so the index is lowered to match.
-                if (placeholder.transform.GetSiblingIndex() < sibingIndex)
+                if (placeholder.transform.GetSiblingIndex() < siblingIndex)
                 {
-                    sibingIndex--;
+                    siblingIndex--;
                 }
                 break;
             }
         }
 
-        placeholder.transform.SetSiblingIndex(sibingIndex);
+        placeholder.transform.SetSiblingIndex(siblingIndex);
 
     }
 

@@ -64,7 +64,7 @@ public class GameManager : MonoBehaviour
     private int HealthMax;
 
     private int currentCardIndex;
-    private bool isDeckViewerVisisble;
+    private bool isDeckViewerVisible;
 
     [SerializeField]
     private SelectCardDialog selectCardDialog;
@@ -251,8 +251,8 @@ public class GameManager : MonoBehaviour
 
     public void ToggleDeckViewer()
     {
-        isDeckViewerVisisble = !isDeckViewerVisisble;
-        deckViewer.SetActive(isDeckViewerVisisble);
+        isDeckViewerVisible = !isDeckViewerVisible;
+        deckViewer.SetActive(isDeckViewerVisible);
     }
 
     /// <summary>
@@ -350,11 +350,11 @@ public class GameManager : MonoBehaviour
             // either way.
             if (energy <= 0)
             {
-                StartCoroutine(DispalyOutOfEnergyMsg());
+                StartCoroutine(DisplayOutOfEnergyMsg());
             }
             else
             {
-                StartCoroutine(DispalyNotEnoughEnergyMsg());
+                StartCoroutine(DisplayNotEnoughEnergyMsg());
             }
         }
 
@@ -545,13 +545,13 @@ public class GameManager : MonoBehaviour
         Debug.Log("User selected a card.");
     }
 
-    IEnumerator DispalyOutOfEnergyMsg()
+    IEnumerator DisplayOutOfEnergyMsg()
     {
         outOfEneryMessage.SetActive(true);
         yield return new WaitForSeconds(5f);
         outOfEneryMessage.SetActive(false);
     }
-    IEnumerator DispalyNotEnoughEnergyMsg()
+    IEnumerator DisplayNotEnoughEnergyMsg()
     {
         notEnoughEneryMessage.SetActive(true);
         yield return new WaitForSeconds(5f);

@@ -20,12 +20,12 @@ public class HandManager : MonoBehaviour
     [SerializeField] private List<Transform> discardPointsForCard;
 
     private GameObject lastCard = null;
-    private GameObject currentcard = null;
+    private GameObject currentCard = null;
     private bool discard = false;
     public float cardYOffset = 1;
     public GameManager gameManager;
     public bool eventHappened = false;
-    private float defaultcardRotationMax = 15;
+    private float defaultCardRotationMax = 15;
 
     [SerializeField] private Transform freeCardPos;
     [SerializeField] private CardGame.Card FreeCard;
@@ -53,7 +53,7 @@ public class HandManager : MonoBehaviour
     /// travel along cardMovePoints. Every card goes into cardsAll even when it stays out of the
     /// hand.
     /// </summary>
-    public GameObject CreateCard(CardGame.Card card, Transform cardPos = null, bool addTohand = true, bool cardIsClickableOnCreate = true)
+    public GameObject CreateCard(CardGame.Card card, Transform cardPos = null, bool addToHand = true, bool cardIsClickableOnCreate = true)
     {
         GameObject c;
 
@@ -70,7 +70,7 @@ public class HandManager : MonoBehaviour
         c.GetComponent<CardGame.CardDisplay>().Init(card);
         c.GetComponent<CardGame.CardDisplay>().InitializeClickAction(CardClicked);
 
-        if (addTohand)
+        if (addToHand)
         {
             cardsInHand.Add(c);
         }
@@ -234,8 +234,8 @@ public class HandManager : MonoBehaviour
 
     public void Draw(CardGame.Card card)
     {
-        currentcard = CreateCard(card);
-        StartCoroutine(MoveCardToHand(currentcard, cardMovePoints));
+        currentCard = CreateCard(card);
+        StartCoroutine(MoveCardToHand(currentCard, cardMovePoints));
     }
 
     public void Discard(GameObject card)
@@ -243,12 +243,12 @@ public class HandManager : MonoBehaviour
         // Set before the coroutine starts so a draw already waiting in MoveCardToHand holds until
         // this card is destroyed.
         discard = true;
-        currentcard = card;
-        StartCoroutine(MoveCardFromHand(currentcard, discardPointsForCard));
+        currentCard = card;
+        StartCoroutine(MoveCardFromHand(currentCard, discardPointsForCard));
     }
     public void DiscardPick()
     {
-        currentcard = null;
+        currentCard = null;
         StartCoroutine(WaitForEvent());
     }
 
@@ -315,23 +315,23 @@ public class HandManager : MonoBehaviour
         switch (count)
         {
             case 10:
-                return defaultcardRotationMax;
+                return defaultCardRotationMax;
             case 9:
-                return defaultcardRotationMax - 3;
+                return defaultCardRotationMax - 3;
             case 8:
-                return defaultcardRotationMax - 3;
+                return defaultCardRotationMax - 3;
             case 7:
-                return defaultcardRotationMax - 6;
+                return defaultCardRotationMax - 6;
             case 6:
-                return defaultcardRotationMax - 6;
+                return defaultCardRotationMax - 6;
             case 5:
-                return defaultcardRotationMax - 9;
+                return defaultCardRotationMax - 9;
             case 4:
-                return defaultcardRotationMax - 9;
+                return defaultCardRotationMax - 9;
             case 3:
-                return defaultcardRotationMax - 12;
+                return defaultCardRotationMax - 12;
             case 2:
-                return defaultcardRotationMax - 12;
+                return defaultCardRotationMax - 12;
             default:
                 return 0;
         }

@@ -440,14 +440,14 @@ public class PlayerGuide : MonoBehaviour
         List<Vector3> localRotGenerator = new List<Vector3>();
         // The mirror axis is read before ResetGuide and before the loop replaces the lists; an
         // empty rotation list throws here.
-        Vector3 orginalRotation = localRot[0];
+        Vector3 originalRotation = localRot[0];
         //We are going to call the reset guide method.
         ResetGuide();
         //We are going to loop through the movement vectors and change the rotation according to the the movement vector list and orginal rotation registered.
         foreach (Vector3 vec in Movements)
         {
             //If the orginal vector y rotation is zeor or 180 we flip on the x-axis
-            if (orginalRotation.y == 0 || orginalRotation.y == 180)
+            if (originalRotation.y == 0 || originalRotation.y == 180)
             {
                 //these are the vectors we are going to flip around, this is on the vertical axis. 
                 if (vec.x == 1)
@@ -472,7 +472,7 @@ public class PlayerGuide : MonoBehaviour
 
             }
             //Else if the y axis is 90 or -90 we are going to flip along the z axis or in the postion of +z and -Z  
-            else if (orginalRotation.y == 90 || orginalRotation.y == -90)
+            else if (originalRotation.y == 90 || originalRotation.y == -90)
             {
                 //we are going to swap +X and -X here
                 if (vec.z == 1)
@@ -511,7 +511,7 @@ public class PlayerGuide : MonoBehaviour
         List<Vector3> localRot = rotationForPlayerMovements;
         List<Vector3> updatedMovements = new List<Vector3>();
         List<Vector3> localRotGenerator = new List<Vector3>();
-        Vector3 orginalRotation = localRot[0];
+        Vector3 originalRotation = localRot[0];
         //We are going to start by checking to see if the play is trying to flip the one direction on its axis to the same rotation
         //We are going to loop through the movements list and comprae them to the player option
          //We are going to start off by checking if the movement is the same as the one selected
@@ -536,7 +536,7 @@ public class PlayerGuide : MonoBehaviour
             foreach (Vector3 vec in Movements)
             {
                 //If the orginal vector y rotation is zeor or 180 we flip on the x-axis
-                if (orginalRotation.y == 0 || orginalRotation.y == 180)
+                if (originalRotation.y == 0 || originalRotation.y == 180)
                 {
                     //these are the vectors we are going to flip around, this is on the vertical axis. 
                     if (vec.x == 1)
@@ -560,7 +560,7 @@ public class PlayerGuide : MonoBehaviour
 
                 }
                 //Else if the y axis is 90 or -90 we are going to flip along the z axis or in the postion of +z and -Z  
-                else if (orginalRotation.y == 90 || orginalRotation.y == -90)
+                else if (originalRotation.y == 90 || originalRotation.y == -90)
                 {
                     //we are going to swap +X and -X here
                     if (vec.z == 1)
@@ -1008,7 +1008,7 @@ public class PlayerGuide : MonoBehaviour
             //Next we are going to get the four corners off the mouse movement image so we can calcuate if we are clicking in with in that range or not
             Vector3 topSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[60]);
             Vector3 bottomSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[0]);
-            Vector3 rigthSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[110]);
+            Vector3 rightSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[110]);
             Vector3 leftSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[10]);
             Vector3 middleSquare = movementController.transform.TransformPoint(movementController.GetComponent<MeshFilter>().mesh.vertices[120]);
             //We are going to start off by getting the world x and z and seeing if its in these ranges
@@ -1016,8 +1016,8 @@ public class PlayerGuide : MonoBehaviour
             float TZ = topSquare.z;
             float BX = bottomSquare.x;
             float BZ = bottomSquare.z;
-            float RX = rigthSquare.x;
-            float RZ = rigthSquare.z;
+            float RX = rightSquare.x;
+            float RZ = rightSquare.z;
             float LX = leftSquare.x;
             float LZ = leftSquare.z;
             float MiddX = middleSquare.x;
@@ -1060,7 +1060,7 @@ public class PlayerGuide : MonoBehaviour
     {
         List<Vector3> updatedMoves = new List<Vector3>();
         List<Vector3> worldMoves = new List<Vector3>{new Vector3(0,0,1), new Vector3(0,0,-1), new Vector3(-1,0,0), new Vector3(1,0,0) };
-        List<Vector3> worldMovesRoation = new List<Vector3>{new Vector3(0, 0, 0), new Vector3(0, 180, 0), new Vector3(0, -90, 0), new Vector3(0, 90, 0) };
+        List<Vector3> worldMovesRotation = new List<Vector3>{new Vector3(0, 0, 0), new Vector3(0, 180, 0), new Vector3(0, -90, 0), new Vector3(0, 90, 0) };
         if (dir == MouseDirections.Top)
         {
             foreach (Vector3 move in  moves)
@@ -1068,22 +1068,22 @@ public class PlayerGuide : MonoBehaviour
                 if (move.z == 1)
                 {
                     updatedMoves.Add(worldMoves[0]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[0]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[0]);
                 }
                 else if (move.z == -1)
                 {
                     updatedMoves.Add(worldMoves[1]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[1]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[1]);
                 }
                 else if (move.x == -1)
                 {
                     updatedMoves.Add(worldMoves[2]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[2]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[2]);
                 }
                 else if (move.x == 1)
                 {
                     updatedMoves.Add(worldMoves[3]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[3]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[3]);
                 }
             }
         }
@@ -1094,22 +1094,22 @@ public class PlayerGuide : MonoBehaviour
                 if (move.z == 1)
                 {
                     updatedMoves.Add(worldMoves[1]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[1]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[1]);
                 }
                 else if (move.z == -1)
                 {
                     updatedMoves.Add(worldMoves[0]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[0]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[0]);
                 }
                 else if (move.x == 1)
                 {
                     updatedMoves.Add(worldMoves[2]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[2]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[2]);
                 }
                 else if (move.x == -1)
                 {
                     updatedMoves.Add(worldMoves[3]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[3]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[3]);
                 }
             }
         }
@@ -1120,22 +1120,22 @@ public class PlayerGuide : MonoBehaviour
                 if (move.z == 1)
                 {
                     updatedMoves.Add(worldMoves[2]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[2]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[2]);
                 }
                 else if (move.z == -1)
                 {
                     updatedMoves.Add(worldMoves[3]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[3]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[3]);
                 }
                 else if (move.x == 1)
                 {
                     updatedMoves.Add(worldMoves[0]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[0]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[0]);
                 }
                 else if (move.x == -1)
                 {
                     updatedMoves.Add(worldMoves[1]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[1]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[1]);
                 }
             }
         }
@@ -1146,22 +1146,22 @@ public class PlayerGuide : MonoBehaviour
                 if (move.z == 1)
                 {
                     updatedMoves.Add(worldMoves[3]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[3]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[3]);
                 }
                 else if (move.z == -1)
                 {
                     updatedMoves.Add(worldMoves[2]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[2]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[2]);
                 }
                 else if (move.x == 1)
                 {
                     updatedMoves.Add(worldMoves[1]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[1]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[1]);
                 }
                 else if (move.x == -1)
                 {
                     updatedMoves.Add(worldMoves[0]);
-                    rotationForPlayerMovements.Add(worldMovesRoation[0]);
+                    rotationForPlayerMovements.Add(worldMovesRotation[0]);
                 }
             }
         }
