@@ -435,12 +435,11 @@ public class PlayerGuide : MonoBehaviour
     public void DefaultFlipMovement()
     {
         //We are going to start by getting the first on the movements 
-        List<Vector3> localRot = rotationForPlayerMovements;
         List<Vector3> updatedMovements = new List<Vector3>();
         List<Vector3> localRotGenerator = new List<Vector3>();
         // The mirror axis is read before ResetGuide and before the loop replaces the lists; an
         // empty rotation list throws here.
-        Vector3 originalRotation = localRot[0];
+        Vector3 originalRotation = rotationForPlayerMovements[0];
         //We are going to call the reset guide method.
         ResetGuide();
         //We are going to loop through the movement vectors and change the rotation according to the the movement vector list and orginal rotation registered.
@@ -508,10 +507,9 @@ public class PlayerGuide : MonoBehaviour
     {
         //We are going to start off by getting the first on the movements 
         bool same = false;
-        List<Vector3> localRot = rotationForPlayerMovements;
         List<Vector3> updatedMovements = new List<Vector3>();
         List<Vector3> localRotGenerator = new List<Vector3>();
-        Vector3 originalRotation = localRot[0];
+        Vector3 originalRotation = rotationForPlayerMovements[0];
         //We are going to start by checking to see if the play is trying to flip the one direction on its axis to the same rotation
         //We are going to loop through the movements list and comprae them to the player option
          //We are going to start off by checking if the movement is the same as the one selected
@@ -768,11 +766,9 @@ public class PlayerGuide : MonoBehaviour
             }
         }
         MovementBlocks.Clear();
-        //Temporary movements list to test the I value conversion and see if it works
-        List<Vector3> tempMovements = Movements;
         //We are going to have to limit the layers that we that will appear under our movement blocks, this will limit the cards Layer and use the default and the blocks.
         int layerMask = ~(1 << 10);
-        for (int i = 0; i < tempMovements.Count(); i++)
+        for (int i = 0; i < Movements.Count(); i++)
         {
             // Requires rotationForPlayerMovements to have at least as many entries as Movements,
             // or the index throws.
@@ -795,13 +791,13 @@ public class PlayerGuide : MonoBehaviour
                 }
                 //For the climb and jump positioning we are going to call a special check method 
                 else if(canClimb){
-                    ClimbWall(tempMovements[i]);
+                    ClimbWall(Movements[i]);
                 }
                 else{
                     // On a sturdy card a wall just ends the route with no stumble; otherwise a red
                     // marker goes on the wall and the preview stops.
                     if (isSturdy) break;
-                    AddPathMarker(top.transform.gameObject, invaildBlockPathObject, 0, tempMovements[i]);
+                    AddPathMarker(top.transform.gameObject, invaildBlockPathObject, 0, Movements[i]);
                     //We are going to tell the player that the player is stumbling 
                     Stumbled = true; 
                     return;
@@ -810,11 +806,11 @@ public class PlayerGuide : MonoBehaviour
             } 
             else
             {
-                transform.position += tempMovements[i];
+                transform.position += Movements[i];
 
                 Ray ray = new Ray(transform.position, transform.TransformDirection(Vector3.down));
                 //If the player can jump at all then we are going to move to the next tile regardless
-                if (canJump && i != tempMovements.Count() - 1)
+                if (canJump && i != Movements.Count() - 1)
                 {
                     //We are going to start off by raising the player off the current possition due to a risk of coliision.
                     //Then we are going to set a new block on the next move so it just flies there.
@@ -853,7 +849,6 @@ public class PlayerGuide : MonoBehaviour
                                 AddPathMarker(placeHolder, ArrowBlockPathObject, 0, new Vector3(0,0,0));
                             }
                             //Then we are going to center the guide object over the block.
-                            GameObject temp = raycastHit.transform.gameObject;
                             // The guide is centred on the block and lifted guideY above the
                             // block's own world y.
                             transform.localPosition = new Vector3(raycastHit.transform.gameObject.transform.localPosition.x, raycastHit.transform.gameObject.transform.GetComponent<BoxCollider>().transform.position.y + guideY, raycastHit.transform.gameObject.transform.localPosition.z);
@@ -864,7 +859,7 @@ public class PlayerGuide : MonoBehaviour
                                 //We are going to place an invaild block if we hit a cliff after fall was update
                                 AddPathMarker(raycastHit.transform.gameObject, invaildBlockPathObject, 0, new Vector3(0,0,0));
                             } else {
-                            MovementBlocks.Add(temp);
+                            MovementBlocks.Add(raycastHit.transform.gameObject);
                             AddPathMarker(raycastHit.transform.gameObject, activeBlockPathObject, 0, new Vector3(0,0,0));
                             }
                         }

@@ -38,7 +38,6 @@ public class World : ScriptableObject
             && level.location == levelLocal
             select level;
 
-        levelQuery.ToList();
         int index = UnityEngine.Random.Range(0, levelQuery.Count());
 
        return levelQuery.ElementAt(index);
